@@ -1,0 +1,113 @@
+/*
+ * Keeps one shared banner and one shared interstitial in static fields. Each is created and loaded
+ * on its first request; later requests only show the existing one. Banner events append text to a
+ * static log string, which OnGUI draws in black over the whole screen from any instance in the
+ * scene. clearAdRequest destroys the banner, so the next RequestBanner builds a new one.
+ */
+using UnityEngine;
+using System;
+using GoogleMobileAds.Api;
+
+public class AdManager : MonoBehaviour {
+
+	private static string test;
+
+    private static BannerView bannerView;
+
+    private static InterstitialAd interstitial;
+
+	void OnGUI(){
+		GUI.color = Color.black;
+		GUI.Label (new Rect (0, 0, Screen.width, Screen.height), test);
+	}
+
+    public static void RequestInterstitial() {
+        string adUnitId = "ca-app-pub-0000000000000000/0000000000";
+
+
+        // A second call reuses the stored interstitial and only calls Show on it; no new ad
+        // request is made.
+        if (interstitial != null) {
+            interstitial.Show();
+        }
+        else {
+            interstitial = new InterstitialAd (adUnitId);
+            interstitial.LoadAd (createAdRequest ());
+            interstitial.Show ();
+        }
+    }
+
+
+    public static void RequestBanner() {
+
+		test += "RequestBanner";
+
+		string adUnitId = "ca-app-pub-0000000000000000/1111111111";
+
+		// Handlers are attached only when the banner is created, so each is subscribed once per
+		// BannerView.
+		if (bannerView != null) {
+			bannerView.Show ();
+		} else {
+
+			bannerView = new BannerView (adUnitId, AdSize.SmartBanner, AdPosition.Top);
+
+	        bannerView.OnAdLoaded += HandleAdLoaded;
+	        bannerView.OnAdFailedToLoad += HandleAdFailedToLoad;
+	        bannerView.OnAdLoaded += HandleAdOpened;
+	        bannerView.OnAdClosed += HandleAdClosed;
+	        bannerView.OnAdLeavingApplication += HandleAdLeftApplication;
+
+			bannerView.LoadAd(createAdRequest());
+			bannerView.Show ();
+
+		}
+
+    }
+
+    private static AdRequest createAdRequest()
+    {
+        return new AdRequest.Builder()
+        .Build();
+    }
+
+	public static void clearAdRequest() {
+
+
+		if (bannerView == null)
+			return;
+
+		bannerView.Destroy ();
+		// With the field nulled, the next RequestBanner creates, subscribes and loads a fresh
+		// banner.
+		bannerView = null;
+
+	}
+
+
+	public static void HandleAdLoaded(object sender, EventArgs args){
+		test += "HandleAdLoaded event received.\n";
+	}
+
+	public static void HandleAdFailedToLoad(object sender, AdFailedToLoadEventArgs args){
+		test += "HandleFailedToReceiveAd event received with message: "
+			+ args.Message + "\n";
+	}
+
+	public static void HandleAdOpened(object sender, EventArgs args){
+		test += "HandleAdOpened event received\n";
+	}
+
+	private static void HandleAdClosing(object sender, EventArgs args){
+		test += "HandleAdClosing event received\n";
+	}
+
+	public static void HandleAdClosed(object sender, EventArgs args){
+		test += "HandleAdClosed event received\n";
+	}
+
+	public static void HandleAdLeftApplication(object sender, EventArgs args){
+		test += "HandleAdLeftApplication event received\n";
+	}
+
+}

@@ -1,0 +1,41 @@
+/*
+ * Offers one animation clip to a CountryBall's AI. It adds the clip to the animation list and adds
+ * a weighted choice pointing to itself. When that choice is picked, decideAction starts a
+ * coroutine that plays the clip on the ball and yields frames while this object's own Animation is
+ * playing.
+ */
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class DailyAnimationBehaviour : AdditionalAI
+{
+
+
+	public AnimationClip animation;
+	public float weight = 1;
+
+	public override void addAnimation (CountryBall ball, List<AnimationClip> list)
+	{
+		list.Add (animation);
+	}
+
+	public override void decideAI (CountryBall ball, List<CountryBallBase.RandomChoice> list)
+	{
+		list.Add (new CountryBallBase.RandomChoice{ data = this, weight = weight });
+	}
+
+	public IEnumerator doWork (CountryBall ball)
+	{
+		ball.GetComponent<Animation> ().Play (animation.name);
+		while (GetComponent<Animation> ().isPlaying)
+			yield return null;
+	}
+
+	virtual public Coroutine decideAction (CountryBall ball)
+	{
+		return StartCoroutine (doWork (ball));
+	}
+
+
+}

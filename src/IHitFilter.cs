@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IHitFilter
+{
+    void processDamage(DamageData damageData);
+}

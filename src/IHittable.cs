@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IHittable
+{
+    void damage(DamageData damageData);
+    float getHealthRate();
+}

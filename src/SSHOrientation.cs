@@ -1,0 +1,5 @@
+public enum SSHOrientation
+{
+    portrait = 0,
+    landscape = 1,
+}
