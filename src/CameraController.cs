@@ -2,7 +2,7 @@
  * Turns the view of the globe by orbiting the camera around the world origin. The drag handlers
  * keep a list of active pointers, and Update turns their per-frame deltas into a rotation
  * collected in positionOrientaiton, which is applied to the position and rotation captured in
- * Awake. MainData.controlType picks the scheme: TwoHand maps screen deltas to Euler angles, and
+ * Awake. MainData.controlType picks the scheme: AxisBased maps screen deltas to Euler angles, and
  * PointBased rotates between points projected into the scene. When no finger is down, the last
  * motion decays over the following frames. The shake angles are added on top, and the roll sound's
  * volume follows the angular speed.
@@ -26,7 +26,7 @@ public class CameraController : MonoBehaviour
 	public float dragSpeed = 1.0f;
 
 	/// <summary>
-	/// Glide speed in degrees per second for TwoHand mode after release; y feeds the X-axis angle,
+	/// Glide speed in degrees per second for AxisBased mode after release; y feeds the X-axis angle,
 	/// x the Y-axis angle and z the roll.
 	/// </summary>
 	Vector3 dragVelocity;
@@ -97,10 +97,10 @@ public class CameraController : MonoBehaviour
 			return;
 		}
 
-		// On release in TwoHand mode, the last frame's delta becomes the glide speed. A drag that
+		// On release in AxisBased mode, the last frame's delta becomes the glide speed. A drag that
 		// started on the Touch layer gives pitch and yaw; any other drag gives roll. Example: 20
 		// px in 0.02 s on a 1000 px screen with dragSpeed 1 gives 1 degree per second.
-		if (MainData.controlType == MainData.ControlType.TwoHand) {
+		if (MainData.controlType == MainData.ControlType.AxisBased) {
 			RaycastHit hit;
 			Quaternion quaternion = Quaternion.identity;
 			if (Physics.Raycast (GetComponent<Camera> ().ScreenPointToRay (mouseEvent.pressPosition), out hit, 9999, 1 << LayerMask.NameToLayer ("Touch"))) {
@@ -218,7 +218,7 @@ public class CameraController : MonoBehaviour
 		// Rotation before this frame's change; it is compared at the end to set the roll volume.
 		Quaternion dif = transform.rotation;
 
-		if (MainData.controlType == MainData.ControlType.TwoHand) {
+		if (MainData.controlType == MainData.ControlType.AxisBased) {
 			if (touchList.Count == 1) { //原本的
 
 				PointerEventData touch = touchList [0];

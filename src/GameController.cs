@@ -443,7 +443,7 @@ public class GameController : MonoBehaviour {
 				RepulsiveObject objectComponent = targetObject.AddComponent<RepulsiveObject>();
 				objectComponent.data = currentCrisis;
 				objectComponent.relative = currentCrisis.source;
-			} else if(currentCrisis.crisisType == CrisisData.CrisisType.Coutry) {
+			} else if(currentCrisis.crisisType == CrisisData.CrisisType.CountryAction) {
 
 				// "Country State"
 

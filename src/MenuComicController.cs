@@ -75,7 +75,15 @@ public class MenuComicController : MonoBehaviour
             if (unLocked || MainData.didShowTutor(d.crisis.name))
             {
 
-                AddButton(comicIcon, d.crisis.instructionData.title);
+                AddButton(comicIcon, d.crisis.instructionData.title,
+                    () =>
+                    {
+                        current = d.crisis;
+                        currentImage = 0;
+                        comicPanel.SetActive(true);
+                        menu.onBackTapHandle = onBackTapComic;
+                        updateDisplay();
+                    });
             }
             else
             {
@@ -89,14 +97,14 @@ public class MenuComicController : MonoBehaviour
         {
             var d = data;
 
-            string type = d.gameover == MainData.GameOverType.None ? "opening" : d.gameover.ToString();
+            string type = d.gameover == MainData.GameOverType.Unknown ? "opening" : d.gameover.ToString();
             if (unLocked || MainData.contentUnlockedList.Contains(type))
             {
                 AddButton(movieIcon, d.title,
                     () =>
                     {
 
-                        if (d.gameover == MainData.GameOverType.None)
+                        if (d.gameover == MainData.GameOverType.Unknown)
                         {
                             MainData.gameoverPreview = true;
                             MainData.gameoverPreviewFallback = () =>

@@ -61,7 +61,7 @@ public class OpeningController : MonoBehaviour {
 			MusicSoundController.playMusic(soundLibrary.music);
 			speakRoot.SetActive(true);
 			List<string> speakList = TextManager.general.GetList(speakKey);
-			string[] speaks = this.speaks;
+			string[] speaks = speakList.ToArray();
 			foreach(string image in speaks){
 				MusicSoundController.playSound(soundLibrary.chatBubble);
 				speakRoot.transform.localScale = Vector3.zero;

@@ -37,13 +37,13 @@ public class TextManager  {
 
         foreach (var w in MainData.weaponList)
         {
-            dict.Add(w.name, TextPack.LoadFromStreamingFolder("weapon/" + w.name + ".txt"));
+            dict[w.name] = TextPack.LoadFromStreamingFolder("weapon/" + w.name + ".txt");
         }
 
         var crisisData = Resources.LoadAll<CrisisData>("crisis");
         foreach (var c in crisisData)
         {
-            dict.Add(c.name, TextPack.LoadFromStreamingFolder("crisis/" + c.name + ".txt"));
+            dict[c.name] = TextPack.LoadFromStreamingFolder("crisis/" + c.name + ".txt");
         }
 
         Debug.Log("done");

@@ -31,7 +31,7 @@ public class UpperPanelTextBubble : MonoBehaviour
 		return leftSide.gameObject.activeSelf || rightSide.gameObject.activeSelf;
 	}
 
-	public void showText (string text, bool isRight)
+	public void showText (string text, bool isRight = false)
 	{
 		showText (text, isRight, duration);
 	}

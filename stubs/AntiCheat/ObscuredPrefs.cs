@@ -1,0 +1,18 @@
+// Stand-in for CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs: values kept plainly through UnityEngine.PlayerPrefs.
+using UnityEngine;
+
+namespace CodeStage.AntiCheat.ObscuredTypes
+{
+    public static class ObscuredPrefs
+    {
+        public static int GetInt(string key, int defaultValue = 0) { return PlayerPrefs.GetInt(key, defaultValue); }
+        public static void SetInt(string key, int value) { PlayerPrefs.SetInt(key, value); }
+        public static float GetFloat(string key, float defaultValue = 0f) { return PlayerPrefs.GetFloat(key, defaultValue); }
+        public static void SetFloat(string key, float value) { PlayerPrefs.SetFloat(key, value); }
+        public static string GetString(string key, string defaultValue = "") { return PlayerPrefs.GetString(key, defaultValue); }
+        public static void SetString(string key, string value) { PlayerPrefs.SetString(key, value); }
+        // A bool is kept as the int 1 or 0.
+        public static bool GetBool(string key, bool defaultValue = false) { return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) != 0; }
+        public static void DeleteAll() { PlayerPrefs.DeleteAll(); }
+    }
+}
