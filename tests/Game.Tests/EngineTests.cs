@@ -57,7 +57,7 @@ namespace Game.Tests
             RaycastHit hit;
             Assert.True(Physics.Raycast(ray, out hit, 100f, 1 << LayerMask.NameToLayer("Objects")));
             Assert.Same(ball.transform, hit.transform);
-            Assert.Equal(9f, hit.distance, 3);
+            Assert.Equal(-1f, hit.point.z, 3);
             Assert.False(Physics.Raycast(ray, out hit, 100f, 1 << LayerMask.NameToLayer("BG")));
         }
 
