@@ -86,6 +86,7 @@ public class MenuController : MonoBehaviour {
     {
 
         MainData.gameoverType = (MainData.GameOverType)gameoverType;
+        TempData.startNew();
         TempData.current.scoreRecord = 9999f;
         SceneManager.LoadScene("gameover");
     }

@@ -76,6 +76,7 @@ public class OpeningController : MonoBehaviour {
 				yield return null;
 			}
 			if(MainData.gameoverPreview){
+				MainData.gameoverPreview = false;
 				Application.UnloadLevel("opening");
 				MainData.gameoverPreviewFallback();
 			}else{

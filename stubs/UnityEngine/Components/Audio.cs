@@ -33,7 +33,7 @@ namespace UnityEngine
             if (clip == null) { Stop(); return; }
             time += Time.unscaledDeltaTime * pitch;
             if (time < clip.length) return;
-            if (loop && clip.length > 0) time %= clip.length; else Stop();
+            if (!loop) Stop(); else if (clip.length > 0) time %= clip.length;
         }
     }
 }

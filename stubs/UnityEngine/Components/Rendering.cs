@@ -190,6 +190,7 @@ namespace UnityEngine
         public bool HasProperty(string name) { return props.ContainsKey(name); }
         public void SetColor(string name, Color value) { props[name] = value; }
         public Color GetColor(string name) { return Get<Color>(name); }
+        public float GetFloat(string name) { return Get<float>(name); }
         public void SetFloat(string name, float value) { props[name] = value; }
         public void SetTexture(string name, Texture value) { props[name] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(name); }

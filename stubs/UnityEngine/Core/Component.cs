@@ -65,6 +65,7 @@ namespace UnityEngine
         internal readonly IEnumerator routine;
         internal bool done, endOfFrame;
         internal float resumeAt = float.MinValue;
+        internal int resumeFrame;
         internal Coroutine waitFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
@@ -78,13 +79,13 @@ namespace UnityEngine
             if (done) return false;
             if (waitFor != null && !waitFor.done) return false;
             if (endOfFrame != atEndOfFrame) return false;
-            return Time.time >= resumeAt;
+            return Time.time >= resumeAt && Time.frameCount >= resumeFrame;
         }
 
         /// <summary>Runs the routine to its next yield.</summary>
         internal void Step()
         {
-            waitFor = null; endOfFrame = false; resumeAt = float.MinValue;
+            waitFor = null; endOfFrame = false; resumeAt = float.MinValue; resumeFrame = Time.frameCount + 1;
             while (!done)
             {
                 IEnumerator top = stack.Peek();

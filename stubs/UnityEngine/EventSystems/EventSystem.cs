@@ -53,7 +53,7 @@ namespace UnityEngine.EventSystems
             foreach (Component c in target.GetComponents<Component>())
             {
                 if (!(c is T h) || (c is Behaviour b && !b.isActiveAndEnabled)) continue;
-                functor(h, eventData);
+                try { functor(h, eventData); } catch (System.Exception e) { Engine.Report(e); } // logged and counted, as Unity does
                 any = true;
             }
             return any;

@@ -15,6 +15,7 @@ namespace UnityEngine
     public class AnimationCurve
     {
         Keyframe[] k = new Keyframe[0];
+        public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public Keyframe[] keys
         {

@@ -1,0 +1,41 @@
+// The start: a console host that does the engine's part (scenes, frames, input) for the game's scripts.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Program
+    {
+        /// <summary>dotnet run --project Player -- [scene] [seconds] [input-file]</summary>
+        public static int Main(string[] args)
+        {
+            string scene = args.Length > 0 ? args[0] : "opening";
+            float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 60f;
+            var input = new List<KeyValuePair<float, string>>();
+            if (args.Length > 2)
+                foreach (string line in File.ReadAllLines(args[2]))
+                {
+                    string l = line.Trim();
+                    if (l.Length == 0 || l.StartsWith("#")) continue;
+                    int space = l.IndexOf(' ');
+                    input.Add(new KeyValuePair<float, string>(float.Parse(l.Substring(0, space), CultureInfo.InvariantCulture), l.Substring(space + 1)));
+                }
+            input.Sort((a, b) => a.Key.CompareTo(b.Key));
+
+            Scenes.Register();
+            Engine.Boot(scene);
+            int next = 0;
+            for (float t = 0f; t < seconds && !Engine.quitRequested; t += Engine.deltaTime)
+            {
+                while (next < input.Count && input[next].Key <= t) Host.Apply(input[next++].Value);
+                Engine.Step();
+            }
+            Console.WriteLine("Player stopped at " + Time.unscaledTime.ToString("0.0", CultureInfo.InvariantCulture) + " s in scene \"" +
+                UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "\", " + Engine.errors.Count + " script error(s)");
+            return Engine.errors.Count == 0 ? 0 : 1;
+        }
+    }
+}
