@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace Player
@@ -23,7 +24,7 @@ namespace Player
                     int space = l.IndexOf(' ');
                     input.Add(new KeyValuePair<float, string>(float.Parse(l.Substring(0, space), CultureInfo.InvariantCulture), l.Substring(space + 1)));
                 }
-            input.Sort((a, b) => a.Key.CompareTo(b.Key));
+            input = input.OrderBy(i => i.Key).ToList();
 
             Scenes.Register();
             Engine.Boot(scene);
