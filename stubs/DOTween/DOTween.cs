@@ -128,7 +128,11 @@ namespace DG.Tweening
                 if (t.target is UnityEngine.Object o && o == null)
                     t.active = false;
                 else
-                    t.Update(dt);
+                {
+                    // Safe mode, as DOTween's: a tween whose setter fails (its target gone) is killed with a warning.
+                    try { t.Update(dt); }
+                    catch (Exception e) { t.active = false; Debug.LogWarning("DOTween safe mode: tween killed: " + e.Message); }
+                }
             }
             tweens.RemoveAll(t => !t.active);
         }
