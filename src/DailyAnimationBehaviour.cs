@@ -1,8 +1,8 @@
 /*
  * Offers one animation clip to a CountryBall's AI. It adds the clip to the animation list and adds
- * a weighted choice pointing to itself. When that choice is picked, decideAction starts a
+ * a weighted choice pointing to itself. When that choice is picked, doAction starts a
  * coroutine that plays the clip on the ball and yields frames while this object's own Animation is
- * playing.
+ * playing, then hands the ball its next action.
  */
 using UnityEngine;
 using System.Collections;
@@ -30,9 +30,10 @@ public class DailyAnimationBehaviour : AdditionalAI
 		ball.GetComponent<Animation> ().Play (animation.name);
 		while (GetComponent<Animation> ().isPlaying)
 			yield return null;
+		ball.doNextAction ();
 	}
 
-	virtual public Coroutine decideAction (CountryBall ball)
+	public override Coroutine doAction (CountryBall ball)
 	{
 		return StartCoroutine (doWork (ball));
 	}
