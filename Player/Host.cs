@@ -1,4 +1,4 @@
-// Player input: applies one line of an input file (click, tap, key, type, gui) to the stand-in engine, as a player would act.
+// Player input: applies one line of an input file (click, tap, key, type, gui, focus) to the stand-in engine, as a player would act.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -23,6 +23,7 @@ namespace Player
                 case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
                 case "type": GUI.HostType(arg); break;
                 case "gui": GUI.HostClick(arg); break;
+                case "focus": Engine.Focus(bool.Parse(arg)); break;
                 default: throw new FormatException("Unknown input: " + line);
             }
         }

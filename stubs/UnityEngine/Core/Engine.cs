@@ -197,18 +197,30 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
+        /// <summary>OnDisable for all, then OnDestroy for all (siblings can still be found in OnDestroy), then gone.</summary>
         static void Kill(GameObject go)
         {
-            foreach (Component c in go.components.ToArray()) Kill(c);
-            go.destroyed = true;
-            foreach (Transform child in go.transform.children.ToArray()) Kill(child.gameObject);
+            var comps = new List<Component>();
+            var gos = new List<GameObject>();
+            Collect(go, gos, comps);
+            foreach (Component c in comps) if (c.enableCalled) { c.enableCalled = false; Call(c, "OnDisable"); }
+            foreach (Component c in comps) if (c.awoken && !c.destroyed) { c.awoken = false; Call(c, "OnDestroy"); }
+            foreach (Component c in comps) Kill(c);
+            foreach (GameObject g in gos) g.destroyed = true;
+        }
+
+        static void Collect(GameObject go, List<GameObject> gos, List<Component> comps)
+        {
+            gos.Add(go);
+            comps.AddRange(go.components);
+            foreach (Transform child in go.transform.children) Collect(child.gameObject, gos, comps);
         }
 
         static void Kill(Component c)
         {
             if (c.destroyed) return;
             if (c.enableCalled) { c.enableCalled = false; Call(c, "OnDisable"); }
-            if (c.awoken) Call(c, "OnDestroy");
+            if (c.awoken) { c.awoken = false; Call(c, "OnDestroy"); }
             if (c is MonoBehaviour m) m.StopAllCoroutines();
             c.destroyed = true;
         }
