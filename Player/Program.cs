@@ -33,10 +33,24 @@ namespace Player
             {
                 while (next < input.Count && input[next].Key <= t) Host.Apply(input[next++].Value);
                 Engine.Step();
+                ShowTexts();
             }
             Console.WriteLine("Player stopped at " + Time.unscaledTime.ToString("0.0", CultureInfo.InvariantCulture) + " s in scene \"" +
                 UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "\", " + Engine.errors.Count + " script error(s)");
             return Engine.errors.Count == 0 ? 0 : 1;
+        }
+
+        static readonly Dictionary<UnityEngine.UI.Text, string> shown = new Dictionary<UnityEngine.UI.Text, string>();
+
+        /// <summary>The console's screen: prints each UI text that is showing when it appears or changes.</summary>
+        static void ShowTexts()
+        {
+            foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+            {
+                if (string.IsNullOrEmpty(text.text) || shown.TryGetValue(text, out string last) && last == text.text) continue;
+                shown[text] = text.text;
+                Console.WriteLine("[" + text.name + "] " + text.text.Replace("\n", " / "));
+            }
         }
     }
 }
