@@ -153,7 +153,7 @@ public class CountryBall : CountryBallBase, IHittable
         }
     }
 
-    public virtual void setObject(ObjectData data)
+    public override void setObject(ObjectData data)
     {
         foreach (RepulsiveObject repulsiveObject in GetComponents<RepulsiveObject>()) {
             if (repulsiveObject.relative is ObjectData) {

@@ -1,8 +1,8 @@
 /*
  * Offers one animation clip to a CountryBall's AI. It adds the clip to the animation list and adds
  * a weighted choice pointing to itself. When that choice is picked, doAction starts a
- * coroutine that plays the clip on the ball and yields frames while this object's own Animation is
- * playing, then hands the ball its next action.
+ * coroutine that plays the clip on the ball and yields frames while the ball plays it, then hands
+ * the ball its next action.
  */
 using UnityEngine;
 using System.Collections;
@@ -28,7 +28,7 @@ public class DailyAnimationBehaviour : AdditionalAI
 	public IEnumerator doWork (CountryBall ball)
 	{
 		ball.GetComponent<Animation> ().Play (animation.name);
-		while (GetComponent<Animation> ().isPlaying)
+		while (ball.GetComponent<Animation> ().IsPlaying (animation.name))
 			yield return null;
 		ball.doNextAction ();
 	}

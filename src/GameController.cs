@@ -691,7 +691,7 @@ public class GameController : MonoBehaviour {
 				}
 				value *= UnityEngine.Random.value;
 				foreach(CrisisData crisis in debug) {
-					value-=1;
+					value -= (crisis.level < 1.5f)? 1 : Mathf.Clamp01(credits - 1.5f)*0.5f;
 					if(value <= 0) {
 						lastCrisis = crisis;
 						break;
