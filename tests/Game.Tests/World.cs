@@ -10,10 +10,11 @@ namespace Game.Tests
 {
     public static class World
     {
-        /// <summary>A new world as a freshly started player: the game's statics re-initialised, prefs in a new temp file (or the one given).</summary>
+        /// <summary>A new world as a freshly started player: the game's statics re-initialised, Random seeded, prefs in a new temp file (or the one given).</summary>
         public static void Fresh(string prefs = null)
         {
             Engine.Reset();
+            UnityEngine.Random.InitState(1);
             foreach (Type t in typeof(GameController).Assembly.GetTypes())
             {
                 if (t.Namespace != null || t.ContainsGenericParameters) continue;
