@@ -84,22 +84,16 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return Collect<T>(true, false, true); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, includeInactive, true); }
         public Component[] GetComponentsInChildren(Type type) { return Array.FindAll(GetComponentsInChildren<Component>(), type.IsInstanceOfType); }
-        public Component GetComponentInParent(Type type) { return Array.Find(GetComponentsInParents(), type.IsInstanceOfType); }
-        Component[] GetComponentsInParents()
-        {
-            var list = new List<Component>();
-            for (Transform t = transform; t != null; t = t.parent) if (t == transform || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<Component>());
-            return list.ToArray();
-        }
-        public T GetComponentInParent<T>()
+        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
+        public Component GetComponentInParent(Type type)
         {
             for (Transform t = transform; t != null; t = t.parent)
             {
-                if (!t.gameObject.activeInHierarchy && t != transform) continue;
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null && !(c is Object o && !o)) return c;
+                if (t != transform && !t.gameObject.activeInHierarchy) continue;
+                Component c = t.gameObject.GetComponent(type);
+                if (c != null) return c;
             }
-            return default(T);
+            return null;
         }
         T[] Collect<T>(bool children, bool includeInactive, bool all)
         {

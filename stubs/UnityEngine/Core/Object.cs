@@ -127,8 +127,7 @@ namespace UnityEngine
         internal static bool IsStandIn(Type t)
         {
             string ns = t.Namespace ?? "";
-            return ns.StartsWith("UnityEngine") || ns.StartsWith("DG") || ns.StartsWith("CodeStage") || ns.StartsWith("GoogleMobileAds") || ns.StartsWith("NOTCG")
-                || t.Assembly == typeof(Object).Assembly && (t.GetCustomAttribute<StandInAttribute>() != null);
+            return ns.StartsWith("UnityEngine") || ns.StartsWith("DG") || ns.StartsWith("CodeStage") || ns.StartsWith("GoogleMobileAds") || ns.StartsWith("NOTCG");
         }
 
         /// <summary>The fields Instantiate copies: Unity's serialized fields for game scripts, every field for stand-in types.</summary>
@@ -205,10 +204,6 @@ namespace UnityEngine
             return value;
         }
     }
-
-    /// <summary>Marks a stand-in class outside the UnityEngine namespace (e.g. the spline package): Instantiate copies all its fields.</summary>
-    [AttributeUsage(AttributeTargets.Class)]
-    public class StandInAttribute : Attribute { }
 
     public class ScriptableObject : Object
     {

@@ -75,7 +75,6 @@ namespace UnityEngine
         {
             down.Clear(); up.Clear();
             foreach (KeyCode k in releaseNext.ToArray()) { releaseNext.Remove(k); SetKey(k, false); }
-            down.Clear();
             inputString = "";
             touches = new Touch[0];
         }
