@@ -118,6 +118,7 @@ public class GameOverController : MonoBehaviour
             }
             else
             {
+                MainData.gameoverPreview = false;
                 onBackButtonTap();
             }
         }

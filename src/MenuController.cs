@@ -72,7 +72,7 @@ public class MenuController : MonoBehaviour {
 
     public void onClearTap()
     {
-        PlayerPrefs.DeleteAll();
+        MainData.cleanPlayerPrefs();
         SceneManager.LoadScene(0);
     }
 

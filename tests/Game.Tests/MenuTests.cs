@@ -71,11 +71,15 @@ namespace Game.Tests
             World.Run(0.2f);
             mc = World.Find<MenuController>("SettingsPage");
             Assert.True(mc.tutorialToggle.isOn && mc.everyPlayToggle.isOn && !mc.buttonAxisBased.interactable);
+            MainData.earnCoin(200);
+            MainData.unlockCountry(MainData.countrySearchList["germany"]);
             H.Apply("click ClearButton");
             Engine.Step();
             Assert.Equal("opening", World.ActiveScene);
             Assert.False(MainData.skipTutor || MainData.testMode);
             Assert.Equal(MainData.ControlType.PointBased, MainData.controlType);
+            Assert.Equal(300, (int)MainData.coins);
+            Assert.Equal(new[] { "poland" }, MainData.countryUnlockedList.Select(c => c.name));
         }
 
         [Fact]
@@ -291,6 +295,30 @@ namespace Game.Tests
             Assert.Equal(300, (int)MainData.coins);
             Assert.Equal(menuMusic, main.music == Sounds().Last());
             Assert.Empty(Engine.errors);
+        }
+
+        [Fact]
+        public void ReplayLeftWithEscapeLeavesPreviewSoTheNextGameOverPaysAndShowsItsResult()
+        {
+            World.Boot("menu");
+            MainData.unlockContent("TooDepressive");
+            World.Run(0.2f);
+            H.Apply("click CollectionButton");
+            World.Run(1.2f);
+            Object.FindObjectsOfType<MenuComicControllerButton>().First(b => b.text.text == "Burn").button.onClick.Invoke();
+            World.Run(1f);
+            H.Apply("key Escape");
+            World.Run(0.2f);
+            Assert.Equal("menu", World.ActiveScene);
+            H.Apply("click EndingTestButton1");
+            for (int i = 0; i < 60; i++)
+            {
+                Input.Press(KeyCode.Mouse0);
+                World.Run(0.1f);
+            }
+            Assert.Equal("gameover", World.ActiveScene);
+            Assert.True(Object.FindObjectOfType<GameOverController>().resultPanel.root.activeSelf);
+            Assert.Equal(300 + 20 + 99, ObscuredPrefs.GetInt("coins", 0));
         }
 
         [Fact]
