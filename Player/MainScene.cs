@@ -22,6 +22,7 @@ namespace Player
             var gc = Add<GameController>("GameController", null);
             Camera cam = MainCamera(new Vector3(0f, 0f, -180f), Quaternion.identity);
             var camCtrl = cam.gameObject.AddComponent<CameraController>();
+            camCtrl.dragSpeed = 180f;
             camCtrl.rollSound = Src(cam.gameObject, "roll", true);
             camCtrl.rollSound.playOnAwake = true;
 

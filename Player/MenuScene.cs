@@ -198,6 +198,8 @@ namespace Player
             (mc.everyPlayToggle = UI<Toggle>("EveryplayToggle", ui)).onValueChanged.AddListener(v => mc.onEveryPlayToggle());
             mc.musicSlider = UI<Slider>("MusicSlider", ui);
             mc.soundSlider = UI<Slider>("SoundSlider", ui);
+            ((RectTransform)mc.musicSlider.transform).sizeDelta = ((RectTransform)mc.soundSlider.transform).sizeDelta = new Vector2(800, 60);
+            mc.musicSlider.transform.localPosition = new Vector3(0, 200, 0);
             MenuBtn("ClearButton", ui, mc.onClearTap);
             for (int i = 1; i < 5; i++)
             {
@@ -214,6 +216,7 @@ namespace Player
         static Canvas MenuCanvas(string name, Transform parent)
         {
             var c = UI<Canvas>(name, parent);
+            c.worldCamera = Camera.main;
             Stretch(c.transform);
             c.transform.localScale = Vector3.one * 0.01f;
             return c;

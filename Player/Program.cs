@@ -27,13 +27,17 @@ namespace Player
             input = input.OrderBy(i => i.Key).ToList();
 
             Scenes.Register();
+            AudioSource.played += Play;
             Engine.Boot(scene);
             int next = 0;
             for (float t = 0f; t < seconds && !Engine.quitRequested; t += Engine.deltaTime)
             {
                 while (next < input.Count && input[next].Key <= t) Host.Apply(input[next++].Value);
+                Host.Frame();
                 Engine.Step();
                 ShowTexts();
+                ShowLabels();
+                Listen();
             }
             Console.WriteLine("Player stopped at " + Time.unscaledTime.ToString("0.0", CultureInfo.InvariantCulture) + " s in scene \"" +
                 UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "\", " + Engine.errors.Count + " script error(s)");
@@ -51,6 +55,45 @@ namespace Player
                 shown[text] = text.text;
                 Console.WriteLine("[" + text.name + "] " + text.text.Replace("\n", " / "));
             }
+        }
+
+        static List<string> drawn = new List<string>();
+
+        /// <summary>The IMGUI texts of this frame's pass (labels, buttons, windows) that the last pass did not show.</summary>
+        static void ShowLabels()
+        {
+            var last = drawn;
+            drawn = new List<string>(GUI.labels);
+            foreach (string label in drawn)
+                if (!last.Remove(label) && !string.IsNullOrEmpty(label)) Console.WriteLine("[GUI] " + label.Replace("\n", " / "));
+        }
+
+        static Dictionary<AudioSource, (float volume, float told)> heard = new Dictionary<AudioSource, (float, float)>();
+
+        /// <summary>The console's speaker: each clip a source starts playing, with its volume.</summary>
+        static void Play(AudioSource source)
+        {
+            heard[source] = (source.volume, source.volume);
+            Say(source);
+        }
+
+        static void Say(AudioSource source)
+        {
+            Console.WriteLine("♪ " + source.clip.name + " (volume " + source.volume.ToString("0.##", CultureInfo.InvariantCulture) + ")");
+        }
+
+        /// <summary>Once a frame: a playing source whose volume changed is heard again once the change settles.</summary>
+        static void Listen()
+        {
+            var now = new Dictionary<AudioSource, (float volume, float told)>();
+            foreach (AudioSource s in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+            {
+                if (!s.isPlaying || !heard.TryGetValue(s, out var was)) continue;
+                bool settled = s.volume == was.volume && s.volume != was.told;
+                now[s] = (s.volume, settled ? s.volume : was.told);
+                if (settled) Say(s);
+            }
+            heard = now;
         }
     }
 }

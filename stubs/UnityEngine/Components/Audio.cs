@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.AudioSource and AudioClip (nothing is heard): play state and time advance for the clip's length.
+// Host hook (not Unity API): AudioSource.played is raised by each Play that starts a clip (the console's speaker).
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -14,6 +15,7 @@ namespace UnityEngine
         [System.NonSerialized] bool playing, awoken; // awoken: playOnAwake is honoured on the first update unless Play/Stop came first
 
         public bool isPlaying { get { return playing; } }
+        public static event System.Action<AudioSource> played;
 
         /// <summary>Restarts a playing source; a stopped one starts from `time`.</summary>
         public void Play()
@@ -21,6 +23,7 @@ namespace UnityEngine
             awoken = true;
             if (playing) time = 0;
             playing = clip != null;
+            if (playing) played?.Invoke(this);
         }
 
         public void Stop() { awoken = true; playing = false; time = 0; }

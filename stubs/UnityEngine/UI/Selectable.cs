@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.UI.Selectable, Button, Toggle and Slider: values and callbacks; a click reaches them through ExecuteEvents.
+// Stand-in for UnityEngine.UI.Selectable, Button, Toggle and Slider: values and callbacks; a click, or a slider's pointer down and drag, reaches them
+// through ExecuteEvents.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -55,7 +56,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
@@ -81,6 +82,21 @@ namespace UnityEngine.UI
             if (v == m_Value) return;
             m_Value = v;
             if (sendCallback) onValueChanged.Invoke(v);
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData) { UpdateDrag(eventData); }
+        public virtual void OnDrag(PointerEventData eventData) { UpdateDrag(eventData); }
+
+        // The value from where the pointer lies across the rect, left to right, seen by the camera of the canvas above.
+        void UpdateDrag(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            var rt = (RectTransform)transform;
+            Canvas canvas = GetComponentInParent<Canvas>();
+            Vector3 world;
+            if (!RectTransformUtility.ScreenPointToWorldPointInRectangle(rt, eventData.position, canvas != null ? canvas.worldCamera : null, out world)) return;
+            Rect r = rt.rect;
+            normalizedValue = (rt.InverseTransformPoint(world).x - r.xMin) / r.width;
         }
     }
 }
