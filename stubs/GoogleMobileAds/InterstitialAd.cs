@@ -11,7 +11,6 @@ namespace GoogleMobileAds.Api
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 
         public void LoadAd(AdRequest request) { Debug.Log("InterstitialAd " + adUnitId + ": " + Common.OfflineBannerClient.NoNetwork); }
-        public bool IsLoaded() { return false; }
 
         public void Show()
         {

@@ -37,7 +37,6 @@ namespace UnityEngine
         [NonSerialized] bool playing;
 
         public MainModule main { get { return new MainModule { system = this }; } }
-        public bool isPlaying { get { return playing; } }
         public int particleCount { get { return particles.Count; } }
 
         public void Play() { playing = true; }

@@ -94,7 +94,6 @@ namespace UnityEngine
         public int positionCount { get { return points.Length; } }
         public void SetVertexCount(int count) { Array.Resize(ref points, count); }
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public Vector3 GetPosition(int index) { return points[index]; }
     }
 
     public class ParticleSystemRenderer : Renderer { }
@@ -201,8 +200,6 @@ namespace UnityEngine
     }
 
     public class Sprite : Object { }
-
-    public class Font : Object { }
 
     /// <summary>Editor drawing: nothing is drawn here.</summary>
     public static class Gizmos

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public class PropertyAttribute : Attribute { }
     public class SerializeField : Attribute { }
-    public class HideInInspector : Attribute { }
     public class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
     public class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }

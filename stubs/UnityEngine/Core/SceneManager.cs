@@ -7,7 +7,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0.9f; } }
         public bool allowSceneActivation = true;
     }
 }
@@ -20,9 +19,7 @@ namespace UnityEngine.SceneManagement
     {
         readonly int handle;
         internal Scene(int handle) { this.handle = handle; }
-        public int buildIndex { get { return handle; } }
         public string name { get { return handle >= 0 && handle < SceneManager.scenes.Count ? SceneManager.scenes[handle].Key : "DontDestroyOnLoad"; } }
-        public bool isLoaded { get { return SceneManager.loaded.Contains(handle); } }
     }
 
     public static class SceneManager
@@ -36,7 +33,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Host: registers a scene's builder under the next build index.</summary>
         public static void AddScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
 
-        public static int sceneCountInBuildSettings { get { return scenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(activeIndex); }
 
         public static void LoadScene(string sceneName) { LoadScene(IndexOf(sceneName), LoadSceneMode.Single); }

@@ -70,7 +70,5 @@ namespace UnityEngine
 
         float Row(int i, Vector3 v, float w) => this[i, 0] * v.x + this[i, 1] * v.y + this[i, 2] * v.z + this[i, 3] * w;
         public Vector3 MultiplyPoint(Vector3 v) { float w = 1 / Row(3, v, 1); return new Vector3(Row(0, v, 1) * w, Row(1, v, 1) * w, Row(2, v, 1) * w); }
-        public Vector3 MultiplyPoint3x4(Vector3 v) => new Vector3(Row(0, v, 1), Row(1, v, 1), Row(2, v, 1));
-        public Vector3 MultiplyVector(Vector3 v) => new Vector3(Row(0, v, 0), Row(1, v, 0), Row(2, v, 0));
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine.UI
         readonly List<UIVertex> verts = new List<UIVertex>();
         readonly List<int> indices = new List<int>();
 
-        public int currentVertCount { get { return verts.Count; } }
-
         public void Clear() { verts.Clear(); indices.Clear(); }
 
         /// <summary>Fills stream with one vertex per triangle corner (a triangle list).</summary>

@@ -37,12 +37,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public float horizontalNormalizedPosition
-        {
-            get { return normalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, normalizedPosition.y); }
-        }
-
         public float verticalNormalizedPosition
         {
             get { return normalizedPosition.y; }
