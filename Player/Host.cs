@@ -62,11 +62,9 @@ namespace Player
         {
             GameObject target = Find(name, false);
             if (target == null) return;
-            Input.mousePosition = position;
             Input.Press(KeyCode.Mouse0);
             Touch(position, TouchPhase.Began);
-            var data = new PointerEventData(EventSystem.current) { pointerId = nextId++, position = position, pressPosition = position };
-            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
+            PointerEventData data = Press(target, position);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
         }
@@ -94,12 +92,19 @@ namespace Player
         {
             GameObject target = Find(name, false);
             if (target == null) return null;
-            var p = new Pointer { target = target, from = position, data = new PointerEventData(EventSystem.current) { pointerId = nextId++, position = position, pressPosition = position } };
-            pointers.Add(p);
-            Input.mousePosition = position;
             Input.SetKey(KeyCode.Mouse0, true);
-            ExecuteEvents.Execute(target, p.data, ExecuteEvents.pointerDownHandler);
+            var p = new Pointer { target = target, from = position, data = Press(target, position) };
+            pointers.Add(p);
             return p;
+        }
+
+        /// <summary>A new pointer pressed on target at position: the mouse moves there and the target's handlers get pointer down.</summary>
+        static PointerEventData Press(GameObject target, Vector2 position)
+        {
+            var data = new PointerEventData(EventSystem.current) { pointerId = nextId++, position = position, pressPosition = position };
+            Input.mousePosition = position;
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
+            return data;
         }
 
         static void Up(Pointer p)
@@ -107,7 +112,6 @@ namespace Player
             pointers.Remove(p);
             p.data.delta = Vector2.zero;
             if (p.data.dragging) ExecuteEvents.Execute(p.target, p.data, ExecuteEvents.endDragHandler);
-            p.data.dragging = false;
             ExecuteEvents.Execute(p.target, p.data, ExecuteEvents.pointerUpHandler);
             if (pointers.Count == 0) Input.SetKey(KeyCode.Mouse0, false);
             Touch(p.data.position, TouchPhase.Ended);
@@ -143,9 +147,10 @@ namespace Player
         {
             int hash = spec.LastIndexOf('#');
             string name = hash > 0 ? spec.Substring(0, hash) : spec;
+            int nth = hash > 0 ? int.Parse(spec.Substring(hash + 1)) : 1;
             foreach (Func<Transform, bool> match in byType ? new Func<Transform, bool>[] { t => t.GetComponent(name) != null, t => t.name == name } : new Func<Transform, bool>[] { t => t.name == name })
             {
-                int k = hash > 0 ? int.Parse(spec.Substring(hash + 1)) : 1;
+                int k = nth;
                 foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>())
                 {
                     GameObject found = root.parent == null ? Walk(root, match, ref k) : null;

@@ -86,9 +86,9 @@ namespace Player
         static void Listen()
         {
             var now = new Dictionary<AudioSource, (float volume, float told)>();
-            foreach (AudioSource s in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+            foreach (var (s, was) in heard)
             {
-                if (!s.isPlaying || !heard.TryGetValue(s, out var was)) continue;
+                if (!s || !s.isPlaying) continue;
                 bool settled = s.volume == was.volume && s.volume != was.told;
                 now[s] = (s.volume, settled ? s.volume : was.told);
                 if (settled) Say(s);
