@@ -95,7 +95,8 @@ public class Alien : MonoBehaviour, IHittable
         {
             return ((float)x[1]).CompareTo((float)y[1]);
         });
-        targetCountryBall = countryInnocentSortingList[UnityEngine.Random.Range(2, 6)][0] as CountryBall;
+        int count = countryInnocentSortingList.Count;
+        if (count > 0) targetCountryBall = countryInnocentSortingList[UnityEngine.Random.Range(Math.Min(2, count - 1), Math.Min(6, count))][0] as CountryBall;
 
         // Is target CountryBall be innocent?
         int badTime = 0;
@@ -118,7 +119,7 @@ public class Alien : MonoBehaviour, IHittable
             this.transform.position = q1 * Vector3.up * MainData.EarthRadius;
 
             hurtTimer += Time.deltaTime;
-            while (hurtTimer > 0.25f)
+            while (hurtTimer > 0.25f && targetCountryBall)
             {
                 hurtTimer -= 0.25f;
                 if (Vector3.Distance(targetCountryBall.transform.position, this.transform.position) < 1.6f)
