@@ -243,7 +243,7 @@ public class FouthReich : CountryBallBase
         //rotate while jump
         while(timeing > 0){
             timeing -= Time.deltaTime;
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, target, angle/timeing * Time.deltaTime);
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, target, angle/Mathf.Max(timeing, Time.deltaTime) * Time.deltaTime);
             yield return null;
         }
         while(GetComponent<Animation>().isPlaying){yield return null;}

@@ -146,7 +146,7 @@ public class NewWorldOrder : MonoBehaviour, IHittable {
         float allTime = 1;
         while (allTime > 0) {
             allTime -= Time.deltaTime;
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, toRot, totalRotateAngle / allTime * Time.deltaTime);
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, toRot, totalRotateAngle / Mathf.Max(allTime, Time.deltaTime) * Time.deltaTime);
             yield return null;
         }
         doNextAction();
@@ -318,6 +318,9 @@ public class NewWorldOrder : MonoBehaviour, IHittable {
                 }
                 currentCoroutine = StartCoroutine(doShock());
                 isRushing = false;
+                soundLibrary.minigun.Stop();
+                soundLibrary.shift.Stop();
+                rocketFire.gameObject.SetActive(false);
             }
             foreach (var item in flashingGameObject) {
                 FlashEffect.create(item, 0.5f);
