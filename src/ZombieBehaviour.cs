@@ -60,10 +60,10 @@ public class ZombieBehaviour : AdditionalAI, IHitFilter
             }
             distanceList.Sort(delegate(object[] x, object[] y)
             {
-                return ((float)y[1]).CompareTo((float)x[1]);
+                return ((float)x[1]).CompareTo((float)y[1]);
             });
 
-            return ball.StartCoroutine(doChase(ball, ballList[0]));
+            return ball.StartCoroutine(doChase(ball, distanceList[0][0] as CountryBall));
         }
         else
         {
