@@ -103,6 +103,10 @@ namespace Game.Tests
             for (int i = 0; i < 600 && !alien.suckLight.activeSelf; i++) Engine.Step();
             World.Run(1f);
             Assert.True(alien.suckLight.activeSelf && CountryBall.list.All(b => b.hp == b.hpMax));
+            Engine.deltaTime = 3f;
+            Engine.Step();
+            Engine.deltaTime = 1f / 30f;
+            Assert.Empty(Engine.errors);
             for (int i = 0; i < 4; i++) Tap(alien, 8);
             Engine.Step();
             Assert.Equal(0.6f, bar.GetComponent<Renderer>().material.GetFloat("_Progress"), 4);
@@ -111,6 +115,20 @@ namespace Game.Tests
             Assert.True(alien.root.localPosition.y < 5f && Quaternion.Angle(alien.root.localRotation, Quaternion.identity) > 10f && !alien.suckLight.activeSelf);
             World.Run(1.1f);
             Assert.True(alien == null && bar == null && Crises.Length == 0 && GameObject.Find("Explosion(Clone)") != null);
+            Assert.Empty(Engine.errors);
+        }
+
+        [Fact]
+        public void AlienHuntsOnWhenFewerThanSixInnocentsAreLeft()
+        {
+            Spawn(0);
+            Alien alien = Object.FindObjectOfType<Alien>();
+            foreach (CountryBall b in CountryBall.list.Skip(2).ToList()) Object.Destroy(b.gameObject);
+            Engine.Step();
+            alien.doNextAction();
+            Vector3 at = alien.transform.position;
+            World.Run(0.5f);
+            Assert.True(Vector3.Distance(at, alien.transform.position) > 1f);
             Assert.Empty(Engine.errors);
         }
 
@@ -135,6 +153,15 @@ namespace Game.Tests
             }
             Assert.Equal(new[] { "reich_idle", "reich_jump", "reich_walk" }, seen.OrderBy(n => n));
             Assert.True(high > MainData.EarthRadius + 10f && slammed > 0);
+            UnityEngine.Random.InitState(2);
+            Quaternion to = reich.transform.rotation * Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0);
+            UnityEngine.Random.InitState(2);
+            reich.StopCoroutine(reich.currentCoroutine);
+            reich.currentCoroutine = reich.StartCoroutine("doRotate");
+            Engine.deltaTime = 1.5f;
+            Engine.Step();
+            Engine.deltaTime = 1f / 30f;
+            Assert.True(Quaternion.Angle(to, reich.transform.rotation) < 1f);
             void Use(string weapon) { Object.FindObjectsOfType<BottomWeaponButton>().Single(b => b.target.name == weapon).OnPointerClick(null); }
             Use("taser");
             Vector3 at = reich.transform.position;
