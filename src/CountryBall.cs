@@ -183,7 +183,7 @@ public class CountryBall : CountryBallBase, IHittable
         }
 
         foreach (RepulsiveObject repulsiveObject in GetComponents<RepulsiveObject>()) {
-            if (repulsiveObject.relative is ObjectData) {
+            if (repulsiveObject.relative is ObjectData && repulsiveObject.relative == data) {
                 Destroy(repulsiveObject);
             }
         }
@@ -324,7 +324,7 @@ public class CountryBall : CountryBallBase, IHittable
         while (length > 0) {
             length -= Time.deltaTime;
 
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, target, angleLeft / length * Time.deltaTime);
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, target, angleLeft / Mathf.Max(length, Time.deltaTime) * Time.deltaTime);
 
             yield return null;
         }
@@ -532,7 +532,7 @@ public class CountryBall : CountryBallBase, IHittable
             hp -= damageData.damage;
             if (hp < 0) {
                 if (damageData.sender == null) {
-                    GameController.instance.lastCountryKillTime = Time.deltaTime;
+                    GameController.instance.lastCountryKillTime = Time.time;
                     TempData.current.innocentKillRecord++;
                 }
                 die();

@@ -155,11 +155,25 @@ namespace Game.Tests
             Vector3 end = ball.transform.position;
             ball.damage(new DamageData { damage = 20 });
             Assert.Equal(1, TempData.current.innocentKillRecord);
+            Assert.Equal(Time.time, gc.lastCountryKillTime);
             Engine.Step();
             Assert.True(ball == null);
             Assert.NotNull(GameObject.Find("Smoke(Clone)"));
             Assert.True(Vector3.Distance(end, Object.FindObjectOfType<Corpse>().transform.position) < 1e-3f);
             Assert.Equal(71, CountryBall.list.Count);
+            CountryBall both = CountryBall.list[0];
+            RepulsiveObject[] r = new[] { 1, 5 }.Select(i => gc.gameLibrary.crisises[i]).Select(c =>
+            {
+                both.setObject((ObjectData)c.source);
+                RepulsiveObject x = both.gameObject.AddComponent<RepulsiveObject>();
+                x.data = c;
+                x.relative = c.source;
+                return x;
+            }).ToArray();
+            Engine.Step();
+            r[0].damage(r[0].hp);
+            Engine.Step();
+            Assert.True(r[0] == null && r[1] != null);
         }
 
         [Fact]
