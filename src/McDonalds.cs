@@ -133,7 +133,7 @@ public class McFreedomSystem : PlayerWeapon
 		if (pointerEvent.dragging){
 			return;
 		}
-		if (getProgress() < 0f) {
+		if (!restaurant && getProgress() < 1f) {
 			MusicSoundController.playSound (GameController.instance.soundLibrary.failTap);
 			return;
 		}

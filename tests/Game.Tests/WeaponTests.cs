@@ -211,6 +211,9 @@ namespace Game.Tests
             Assert.True(shop == null && GameObject.Find("Smoke(Clone)") != null);
             Engine.Step();
             Assert.True(drink == null);
+            Pick("mcfreedom");
+            Tap(Ground());
+            Assert.True(Played("fail_tap") && Object.FindObjectOfType<McFreedom>() == null);
             Assert.Empty(Engine.errors);
         }
 
