@@ -25,6 +25,7 @@ public class CountryBallBase : MonoBehaviour {
 	
 	protected Dictionary<Transform, TransformData> transformList = new Dictionary<Transform, TransformData>();
 	protected List<GameObject> extras = new List<GameObject>();
+	protected List<Material> extraMaterials = new List<Material>();
 	protected Transform jointBottom;
 	protected Transform jointCenter;
 	protected Transform jointTop;
@@ -158,6 +159,10 @@ public class CountryBallBase : MonoBehaviour {
 			Destroy(t);
 		}
 		extras.Clear();
+		foreach (Material m in extraMaterials) {
+			Destroy(m);
+		}
+		extraMaterials.Clear();
 		List<Material> materials = new List<Material>();
 		materials.Add(flagMaterial);
 		bool hasFace = true;
@@ -170,6 +175,7 @@ public class CountryBallBase : MonoBehaviour {
 				Material am = Object.Instantiate(Resources.Load("Material/FaceAddition", typeof(Material))) as Material;
 				am.mainTexture = d.additionalTexture;
 				materials.Add(am);
+				extraMaterials.Add(am);
 				hasFace = false;
 			}
 			foreach (ObjectData.Addition a in d.additions) {
@@ -199,6 +205,7 @@ public class CountryBallBase : MonoBehaviour {
 			Material am = Object.Instantiate(Resources.Load("Material/FaceAddition", typeof(Material))) as Material;
 			am.mainTexture = data.mustEquip.additionalTexture;
 			materials.Add(am);
+			extraMaterials.Add(am);
 		}
 		renderer.sharedMaterials = materials.ToArray();
 	}
