@@ -63,8 +63,8 @@ public class Drone : MonoBehaviour
 		transform.rotation = Quaternion.LookRotation (pos - transform.position, targetPosition);
 		transform.position = pos;
 
-		// shootTiming is compared with elapsed seconds, not with the normalized time.
-		if (timer > shootTiming && !didShoot) {
+		// shootTiming is a share of the flight, compared with the normalized time.
+		if (lRate > shootTiming && !didShoot) {
 			didShoot = true;
 			var missile = Instantiate (missileSource);
 			missile.init (transform.position, (transform.position + targetPosition) / 2f, targetPosition, bombDuration);

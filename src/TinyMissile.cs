@@ -19,7 +19,7 @@ public class TinyMissile : MonoBehaviour {
         float t = 0;
         DOTween.To((delegate() { return t; }), delegate(float pNewValue)
         {
-            transform.position = Vector3.Lerp(Vector3.Lerp(startPos, controlPos, t), Vector3.Lerp(controlPos, endPos, t), t);
+            transform.position = Vector3.Lerp(Vector3.Lerp(startPos, controlPos, pNewValue), Vector3.Lerp(controlPos, endPos, pNewValue), pNewValue);
             t = pNewValue;
         }, 1, duration).SetEase(Ease.Linear).OnComplete(delegate()
         {
