@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -124,7 +125,11 @@ public class MainData : MonoBehaviour
             var dateTimes = ObscuredPrefs.GetString("adMovieTimess", string.Empty).Split('#');
             for (int d = 0; d < dateTimes.Length; d++)
             {
-                adMovieTimes.Add(DateTime.Parse(dateTimes[d]));
+                DateTime time;
+                if (DateTime.TryParse(dateTimes[d], CultureInfo.InvariantCulture, DateTimeStyles.None, out time))
+                {
+                    adMovieTimes.Add(time);
+                }
             } 
         }
 
@@ -136,7 +141,11 @@ public class MainData : MonoBehaviour
         weaponSelectedList = new List<PlayerWeaponData>();
         foreach (var country in weaponIds)
         {
-            weaponSelectedList.Add(weaponList.Find(obj => obj.name == country));
+            var weapon = weaponList.Find(obj => obj.name == country);
+            if (weapon != null)
+            {
+                weaponSelectedList.Add(weapon);
+            }
         }
 
         yield return null;
@@ -421,7 +430,7 @@ print(MainData.countryUnlockedList);
         string[] s_time = new string[adMovieTimes.Count];
         for (int d = 0; d < adMovieTimes.Count; d++)
         {
-            s_time[d] = adMovieTimes[d].ToString();
+            s_time[d] = adMovieTimes[d].ToString(CultureInfo.InvariantCulture);
         }
         var s_up = string.Join("#", s_time);
         ObscuredPrefs.SetString("adMovieTimess", s_up);

@@ -1,6 +1,7 @@
 // The menu jobs (issue 5): pages, settings, avatar picker, loadout, shop, collection, statistics and credits, driven as a player does in the "menu" scene.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -224,15 +225,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AdViewsOfEarlierDaysDoNotCountAndTodaysLastAcrossAStart()
+        public void AdViewsOfEarlierDaysDoNotCountAndTodaysLastAcrossAStartInAnotherRegion()
         {
             World.Fresh();
             ObscuredPrefs.SetString("adMovieTimess", string.Join("#", Enumerable.Repeat(DateTime.Now.Date.AddDays(-1).ToString(), 3)));
-            Engine.Boot("menu");
-            World.Run(0.2f);
-            for (int i = 0; i < 3; i++) H.Apply("click AdButton");
-            Assert.Equal(306, (int)MainData.coins);
-            World.Boot("menu", PlayerPrefs.path);
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+                Engine.Boot("menu");
+                World.Run(0.2f);
+                for (int i = 0; i < 3; i++) H.Apply("click AdButton");
+                Assert.Equal(306, (int)MainData.coins);
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                World.Boot("menu", PlayerPrefs.path);
+            }
+            finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
             World.Run(0.2f);
             H.Apply("click AdButton");
             Assert.Equal("Please wait for tomorrow", World.Find<MenuShopController>("ShopPage").alertText.text);
