@@ -113,11 +113,11 @@ public class TextPack
     }
 
     /// <summary>
-    /// return one random text under a key
+    /// return one random text under a key, null if the key does not exist or has no text
     /// </summary>
     public string GetOne(string key)
     {
-        if (this.dict.ContainsKey(key))
+        if (this.dict.ContainsKey(key) && this.dict[key].Count > 0)
         {
             var list =  this.dict[key];
             return list[UnityEngine.Random.Range(0, list.Count)];
