@@ -2,7 +2,8 @@
  * Keeps one persistent GameObject holding every AudioSource; it is created lazily on first access
  * to instance, survives scene loads, and both volumes are read from PlayerPrefs at that moment.
  * Setters write volumes back. playMusic adds a new looping source per clip and cross-fades from
- * the previous one. playSound adds a one-shot source that removes itself.
+ * the previous one, which is removed when its fade ends. playSound adds a one-shot source that
+ * removes itself.
  */
 using UnityEngine;
 using DG.Tweening;
@@ -56,8 +57,8 @@ public class MusicSoundController
 			// Zero stops the track; any other value restarts it if stopped and applies the level
 			// at once, without a fade.
 			if(value==0){
-				currentMusic.Stop();
-			}else{
+				if(currentMusic)currentMusic.Stop();
+			}else if(currentMusic){
 				if(!currentMusic.isPlaying){
 					currentMusic.Play();
 				}
@@ -91,21 +92,23 @@ public class MusicSoundController
 		// Requesting the track already chosen does nothing, so it is not restarted.
 		if(currentMusicClip == clip)return;
 		currentMusicClip = clip;
-		if(_musicVolume>0){
-			if(currentMusic){
-				DOTween.Kill(currentMusic);
-				// Fade time in seconds equals the volume, e.g. a track at 0.6 fades out over 0.6
-				// seconds.
-				ShortcutExtensions.DOFade(currentMusic,0,currentMusic.volume);
-			}
-			AudioSource newMusic = instance.AddComponent<AudioSource>();
-			newMusic.volume = 0;
-			ShortcutExtensions.DOFade(newMusic,_musicVolume,_musicVolume);
-			newMusic.clip = clip;
-			newMusic.loop = true;
-			newMusic.Play();
-			currentMusic = newMusic;
+		if(currentMusic){
+			DOTween.Kill(currentMusic);
+			// Fade time in seconds equals the volume, e.g. a track at 0.6 fades out over 0.6
+			// seconds; the old source is removed when its fade ends.
+			ShortcutExtensions.DOFade(currentMusic,0,currentMusic.volume);
+			GameObject.Destroy(currentMusic,currentMusic.volume);
 		}
+		AudioSource newMusic = instance.AddComponent<AudioSource>();
+		newMusic.volume = 0;
+		ShortcutExtensions.DOFade(newMusic,_musicVolume,_musicVolume);
+		newMusic.clip = clip;
+		newMusic.loop = true;
+		// At volume zero the new track is not started; the musicVolume setter starts it.
+		if(_musicVolume>0){
+			newMusic.Play();
+		}
+		currentMusic = newMusic;
 	}
 	/// <summary>
 	/// Plays an audio as a sound effect.

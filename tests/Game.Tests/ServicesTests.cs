@@ -86,7 +86,7 @@ namespace Game.Tests
             Assert.Equal(1f, second.volume, 3);
             item.onClick.Invoke();
             World.Run(0.1f);
-            Assert.Equal(2, sound.GetComponents<AudioSource>().Length);
+            Assert.Equal(new[] { second }, sound.GetComponents<AudioSource>());
             Assert.True(second.isPlaying);
             Assert.Equal(1f, second.volume, 3);
             MusicSoundController.playMusic(null);
@@ -102,6 +102,8 @@ namespace Game.Tests
         [Fact]
         public void SettingsSlidersSetVolumesThatAreSavedAndReadBackAtTheNextStart()
         {
+            World.Fresh();
+            MusicSoundController.musicVolume = 0.5f;
             World.Boot("menu");
             World.Run(1.2f);
             var settings = World.Find<MenuController>("SettingsPage");
@@ -119,6 +121,13 @@ namespace Game.Tests
             Assert.False(music.isPlaying);
             settings.musicSlider.value = 0.3f;
             Assert.True(music.isPlaying);
+            AudioClip other = World.Find<MainMenuController>("MainMenu").musicList.First(c => c != music.clip);
+            settings.musicSlider.value = 0f;
+            MusicSoundController.playMusic(other);
+            settings.musicSlider.value = 0.3f;
+            AudioSource now = GameObject.Find("[sound]").GetComponents<AudioSource>().Last();
+            Assert.Same(other, now.clip);
+            Assert.True(now.isPlaying && !music.isPlaying);
 
             World.Boot("menu", PlayerPrefs.path);
             World.Run(1.2f);
