@@ -1,8 +1,9 @@
 /*
- * Keeps one shared banner and one shared interstitial in static fields. Each is created and loaded
- * on its first request; later requests only show the existing one. Banner events append text to a
- * static log string, which OnGUI draws in black over the whole screen from any instance in the
- * scene. clearAdRequest destroys the banner, so the next RequestBanner builds a new one.
+ * Keeps one shared banner and one shared interstitial in static fields. The banner is created and
+ * loaded on its first request; later requests only show the existing one. An interstitial is
+ * loaded ahead: each request shows the one loaded before and loads the next. Banner events append
+ * text to a static log string, which OnGUI draws in black over the whole screen from any instance
+ * in the scene. clearAdRequest destroys the banner, so the next RequestBanner builds a new one.
  */
 using UnityEngine;
 using System;
@@ -25,16 +26,13 @@ public class AdManager : MonoBehaviour {
         string adUnitId = "ca-app-pub-0000000000000000/0000000000";
 
 
-        // A second call reuses the stored interstitial and only calls Show on it; no new ad
-        // request is made.
+        // An interstitial shows once: a call shows the one loaded by the call before, then
+        // loads a fresh one for the next call.
         if (interstitial != null) {
             interstitial.Show();
         }
-        else {
-            interstitial = new InterstitialAd (adUnitId);
-            interstitial.LoadAd (createAdRequest ());
-            interstitial.Show ();
-        }
+        interstitial = new InterstitialAd (adUnitId);
+        interstitial.LoadAd (createAdRequest ());
     }
 
 
@@ -54,7 +52,7 @@ public class AdManager : MonoBehaviour {
 
 	        bannerView.OnAdLoaded += HandleAdLoaded;
 	        bannerView.OnAdFailedToLoad += HandleAdFailedToLoad;
-	        bannerView.OnAdLoaded += HandleAdOpened;
+	        bannerView.OnAdOpening += HandleAdOpened;
 	        bannerView.OnAdClosed += HandleAdClosed;
 	        bannerView.OnAdLeavingApplication += HandleAdLeftApplication;
 

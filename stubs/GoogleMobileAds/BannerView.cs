@@ -7,7 +7,7 @@ namespace GoogleMobileAds.Api
     public class BannerView
     {
         public readonly OfflineBannerClient client = new OfflineBannerClient();
-        public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed, OnAdLeavingApplication;
+        public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed, OnAdLeavingApplication;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
@@ -15,6 +15,7 @@ namespace GoogleMobileAds.Api
             client.CreateBannerView(adUnitId, adSize, position);
             client.OnAdLoaded += (s, e) => { if (OnAdLoaded != null) OnAdLoaded(this, e); };
             client.OnAdFailedToLoad += (s, e) => { if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, e); };
+            client.OnAdOpening += (s, e) => { if (OnAdOpening != null) OnAdOpening(this, e); };
             client.OnAdClosed += (s, e) => { if (OnAdClosed != null) OnAdClosed(this, e); };
             client.OnAdLeavingApplication += (s, e) => { if (OnAdLeavingApplication != null) OnAdLeavingApplication(this, e); };
         }

@@ -160,17 +160,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InterstitialIsLoadedOnceAndShownOnEveryRequest()
+        public void InterstitialIsLoadedAheadAndEachRequestShowsTheLoadedOneAndLoadsTheNext()
         {
             World.Fresh();
             int loads = 0;
             Application.logMessageReceived += (m, s, t) => { if (m.Contains(OfflineBannerClient.NoNetwork)) loads++; };
             AdManager.RequestInterstitial();
             InterstitialAd ad = Static<InterstitialAd>("interstitial");
+            Assert.Equal(0, ad.showRequests);
             AdManager.RequestInterstitial();
-            Assert.Same(ad, Static<InterstitialAd>("interstitial"));
-            Assert.Equal(2, ad.showRequests);
-            Assert.Equal(1, loads);
+            Assert.Equal(1, ad.showRequests);
+            Assert.NotSame(ad, Static<InterstitialAd>("interstitial"));
+            Assert.Equal(0, Static<InterstitialAd>("interstitial").showRequests);
+            Assert.Equal(2, loads);
         }
 
         [Fact]
