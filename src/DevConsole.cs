@@ -24,7 +24,7 @@ public class DevConsole : MonoBehaviour
 
 	/// <summary>
 	/// Windows drawn each OnGUI pass, with their list index as the IMGUI window ID; a window whose
-	/// destroy flag is set is dropped on the next pass.
+	/// destroy flag is set, or whose target is destroyed, is dropped on the next pass.
 	/// </summary>
 	public List<InspectorWindow> inspectorWindows = new List<InspectorWindow>();
 
@@ -149,6 +149,8 @@ public class DevConsole : MonoBehaviour
             if (toggleGestureTimer > 2f)
                 doToggle = true;
         }
+        else
+            toggleGestureTimer = 0;
 
         // keystroke instead
         if (Input.GetKey(KeyCode.D) && Input.GetKey(KeyCode.E) && Input.GetKey(KeyCode.V))
@@ -218,7 +220,7 @@ public class DevConsole : MonoBehaviour
 
 		for (int i=0; i<inspectorWindows.Count; i++)
 		{
-			if (inspectorWindows [i].destroy)
+			if (inspectorWindows [i].destroy || inspectorWindows [i].target == null)
 			{
 				inspectorWindows.RemoveAt (i);
 				// Step back after removal so the element moved into slot i is not skipped.

@@ -27,7 +27,7 @@ namespace Game.Tests
         static float FpsScale() { return (float)typeof(DevConsole).GetField("fpsScale", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DevConsole.instance); }
 
         [Fact]
-        public void HoldingDEVTogglesTheConsoleOncePerPress()
+        public void HoldingDEVOrThreeFingersTogglesTheConsoleOncePerPress()
         {
             World.Boot("menu");
             Assert.Same(DevConsole.instance.gameObject, GameObject.Find("[DevConsole]"));
@@ -40,6 +40,13 @@ namespace Game.Tests
             Engine.Step();
             Hold(true);
             Assert.DoesNotContain("Console", GUI.labels);
+            Hold(false);
+            for (int f = 0; f < 70; f++) { Input.touches = new Touch[3]; Engine.Step(); }
+            Assert.Contains("Console", GUI.labels);
+            Engine.Step();
+            Input.touches = new Touch[3];
+            Engine.Step();
+            Assert.Contains("Console", GUI.labels);
         }
 
         [Fact]
@@ -93,9 +100,11 @@ namespace Game.Tests
             Assert.DoesNotContain("enabled: ", GUI.labels);
             Cmd("find MainMenu");
             Cmd("component MainMenuController");
+            Cmd("info");
             Cmd("send onPlayTap");
             Engine.Step();
             Assert.Equal("main", World.ActiveScene);
+            Assert.Empty(DevConsole.instance.inspectorWindows);
             Assert.Contains("Console", GUI.labels);
             Assert.Contains(">send onPlayTap", GUI.labels);
         }
