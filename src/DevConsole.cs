@@ -23,8 +23,9 @@ public class DevConsole : MonoBehaviour
 {
 
 	/// <summary>
-	/// Windows drawn each OnGUI pass, with their list index as the IMGUI window ID; a window whose
-	/// destroy flag is set, or whose target is destroyed, is dropped on the next pass.
+	/// Windows drawn each OnGUI pass, with their list index plus 5 (past the console's 4) as the IMGUI
+	/// window ID; a window whose destroy flag is set, or whose target is destroyed, is dropped on the
+	/// next pass.
 	/// </summary>
 	public List<InspectorWindow> inspectorWindows = new List<InspectorWindow>();
 
@@ -229,7 +230,7 @@ public class DevConsole : MonoBehaviour
 
 			}
 			else
-				inspectorWindows[i].rect = GUILayout.Window(i, inspectorWindows[i].rect, inspectorWindows[i].InfoWindow, inspectorWindows[i].target.name);
+				inspectorWindows[i].rect = GUILayout.Window(i + 5, inspectorWindows[i].rect, inspectorWindows[i].InfoWindow, inspectorWindows[i].target.name);
 
 		}
 
@@ -275,7 +276,7 @@ public class DevConsole : MonoBehaviour
 
 
 					// Properties with a private getter are shown greyed, as plain text.
-					if (prop.GetGetMethod ().IsPrivate)
+					if (prop.GetGetMethod (true).IsPrivate)
 					{
 						GUI.color = Color.gray;
 						GUILayout.Label (prop.Name + ": " + prop.GetValue (target, null));
@@ -542,7 +543,7 @@ public class DevConsole : MonoBehaviour
 		// button.
 		if (GUILayout.Button("Send", GUILayout.Width(50)) || consoleInputText.Contains("\n")) // the text still isnt updated at this point, so we dont have to remove the \n yet
 		{
-			if (!string.IsNullOrEmpty(consoleInputText))
+			if (!string.IsNullOrWhiteSpace(consoleInputText))
 			{
 
 				consoleInputText = consoleInputText.Replace ("\n", string.Empty);
@@ -567,21 +568,23 @@ public class DevConsole : MonoBehaviour
 				if (theMatches[0].ToString() == "fps")
 				{
 					// fps with no argument flips the readout, on and off set it, and scale takes
-					// the next token as its multiplier.
+					// the next token as its multiplier (a missing or non-number one is ignored).
 					if (theMatches.Count == 1)
 						showFPS = !showFPS;
 					else if (theMatches [1].ToString () == "on")
 						showFPS = true;
 					else if (theMatches [1].ToString () == "off")
 						showFPS = false;
-					else if (theMatches [1].ToString () == "scale")
-						fpsScale = float.Parse(theMatches[2].ToString());
+					else if (theMatches [1].ToString () == "scale" && theMatches.Count > 2 && float.TryParse(theMatches[2].ToString(), out float newFpsScale))
+						fpsScale = newFpsScale;
 				}
 
 				if (theMatches[0].ToString() == "scale")
 				{
-					// Sets the scale for the console and inspectors, used from the next OnGUI.
-					globalScale = float.Parse(theMatches[1].ToString());
+					// Sets the scale for the console and inspectors, used from the next OnGUI; a missing,
+					// non-number or non-positive scale is ignored.
+					if (theMatches.Count > 1 && float.TryParse(theMatches[1].ToString(), out float newScale) && newScale > 0)
+						globalScale = newScale;
 				}
 
 
@@ -615,6 +618,8 @@ public class DevConsole : MonoBehaviour
 				consoleInputText = string.Empty;
 
 			}
+			else
+				consoleInputText = string.Empty;
 
 
 

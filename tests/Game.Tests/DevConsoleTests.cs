@@ -129,7 +129,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MistakenCommandsAreEchoedAndChangeNothingButABadScaleThrows()
+        public void MistakenCommandsAreEchoedAndChangeNothing()
         {
             Open();
             Cmd("bogus");
@@ -145,7 +145,7 @@ namespace Game.Tests
             Cmd("fps scale big");
             Engine.Step();
             Assert.Contains(">fps scale big", GUI.labels);
-            Assert.IsType<FormatException>(Assert.Single(Engine.errors));
+            Assert.Empty(Engine.errors);
             Assert.Equal(2f, FpsScale());
         }
 
