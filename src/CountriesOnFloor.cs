@@ -43,16 +43,18 @@ public class CountriesOnFloor : MonoBehaviour
         {
             Vector3 point = new Vector3();
             // Fresh random points are drawn until one lies at least radius from every character
-            // placed so far; only such a point exits the loop.
-            while (true)
+            // placed so far, measured in the world. When a hundred tries find none, the area is
+            // full and no more characters are placed.
+            bool intersect = true;
+            for (int tries = 0; tries < 100; tries++)
             {
                 point.x = Mathf.Lerp(-area.x / 2.0f, area.x / 2.0f, UnityEngine.Random.value);
                 point.z = Mathf.Lerp(-area.y / 2.0f, area.y / 2.0f, UnityEngine.Random.value);
 
-                bool intersect = false;
+                intersect = false;
                 foreach (CountryBallBackground c in countryList)
                 {
-                    if (Vector3.Distance(point, c.transform.position) < radius)
+                    if (Vector3.Distance(transform.TransformPoint(point), c.transform.position) < radius)
                     {
                         intersect = true;
                         break;
@@ -62,6 +64,10 @@ public class CountriesOnFloor : MonoBehaviour
                 {
                     break;
                 }
+            }
+            if (intersect)
+            {
+                break;
             }
             //点がみつかったら
             {

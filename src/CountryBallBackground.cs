@@ -12,6 +12,13 @@ public class CountryBallBackground : CountryBallBase
 	public Texture faceInsert;
 
 	Coroutine current;
+	// The scale the ball was placed with, before OnEnable sizes it for its country.
+	Vector3 placedScale;
+
+	protected override void Awake () {
+		base.Awake();
+		placedScale = transform.localScale;
+	}
 
 	public void setDefaultFace (Texture texture = null)
 	{
@@ -20,7 +27,7 @@ public class CountryBallBackground : CountryBallBase
 
 	void OnEnable ()	{
 		init();
-		Vector3 scale = transform.localScale;
+		Vector3 scale = placedScale;
 		if (country) {
 			setCountry(country);
 			transform.localScale *= scale.x;

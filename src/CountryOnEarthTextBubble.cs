@@ -23,6 +23,7 @@ public class CountryOnEarthTextBubble : MonoBehaviour {
 
 	public void speak(CountryBall ball,string message)
 	{
+		timer = 0;
 		gameObject.SetActive(true);
 		leftRoot.SetActive(true);
 		rightRoot.SetActive(false);
@@ -45,6 +46,7 @@ public class CountryOnEarthTextBubble : MonoBehaviour {
 
 	public void speak(Texture texture,string message)
 	{
+		timer = 0;
 		gameObject.SetActive(true);
 		leftRoot.SetActive(true);
 		rightRoot.SetActive(false);

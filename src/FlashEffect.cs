@@ -67,4 +67,13 @@ public class FlashEffect : MonoBehaviour {
 		
 		renderer.sharedMaterials = list.ToArray();
 	}
+
+	void OnDestroy () {
+		if(renderer)
+		{
+			var list = new List<Material>(renderer.sharedMaterials);
+			list.Remove(material);
+			renderer.sharedMaterials = list.ToArray();
+		}
+	}
 }

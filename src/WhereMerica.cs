@@ -64,9 +64,9 @@ public class WhereMerica : MonoBehaviour
         }
         
 
-        // The third argument is the depth buffer bit count. From here on cam draws into this
-        // texture and the RawImage displays it.
-        texture = new RenderTexture(2048, 2048, 8);
+        // The third argument is the depth buffer bit count (0, 16, 24 or 32). From here on cam
+        // draws into this texture and the RawImage displays it.
+        texture = new RenderTexture(2048, 2048, 24);
 
         cam.targetTexture = texture;
         testDisplay.texture = texture;     
@@ -153,7 +153,7 @@ public class WhereMerica : MonoBehaviour
         Gizmos.DrawLine(transform.TransformPoint(new Vector3(-area.x, 0, -area.y) / 2.0f), transform.TransformPoint(new Vector3(-area.x, 0, area.y) / 2.0f));
         foreach(var p in pointList)
         {
-            Gizmos.DrawWireCube(p, Vector3.one);
+            Gizmos.DrawWireCube(transform.TransformPoint(p), Vector3.one);
         }
     }
 }

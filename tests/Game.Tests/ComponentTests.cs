@@ -39,6 +39,10 @@ namespace Game.Tests
             Assert.Contains(balls, b => b.GetComponent<Animation>().IsPlaying("ball_idle1") || b.GetComponent<Animation>().IsPlaying("ball_idle2"));
             Transform logo = GameObject.Find("CreditLogo").transform;
             Assert.Equal(30f, logo.position.y, 3);
+            var full = new GameObject("full").AddComponent<CountriesOnFloor>();
+            full.transform.position = new Vector3(100, 0, 0);
+            full.countrySource = floor.countrySource;
+            full.items = new CountriesOnFloor.TransformItem[0];
             var iso = new GameObject("iso").AddComponent<CountrysOnFloorIso>();
             iso.countrySource = floor.countrySource;
             iso.area = new Vector2(30, 20);
@@ -47,6 +51,7 @@ namespace Game.Tests
             Engine.Step();
             Vector3[] p = iso.GetComponentsInChildren<CountryBallBackground>().Select(c => c.transform.position).ToArray();
             Assert.Equal(10, p.Length);
+            Assert.Single(full.GetComponentsInChildren<CountryBallBackground>());
             Assert.True(p[3] == new Vector3(-15, 0, 0) && p[9] == new Vector3(10, 0, 10));
             Assert.True(coins[0].position.y > y);
             World.Run(3f);
@@ -95,6 +100,7 @@ namespace Game.Tests
             Assert.True(far.transform.Find("skeleton").gameObject.activeSelf || far.transform.Find("skull").gameObject.activeSelf || far.transform.childCount > 3);
             World.Run(1f);
             Assert.True(tap == null && boom == null && lit.GetComponent<FlashEffect>() == null);
+            Assert.Single(r.sharedMaterials);
             Assert.InRange(smoke.positionCount, 29, 31);
             Assert.InRange(icon.localScale.x, 0.9f, 1.1f);
             Assert.True(far != null);
@@ -145,6 +151,9 @@ namespace Game.Tests
             Assert.True(say.gameObject.activeSelf);
             World.Run(1.5f);
             Assert.False(say.gameObject.activeSelf);
+            say.speak(new Texture2D(1, 1), "again");
+            Engine.Step();
+            Assert.True(say.gameObject.activeSelf);
         }
 
         [Fact]
@@ -210,6 +219,11 @@ namespace Game.Tests
             hat.sharedMaterials = new[] { hat.gameObject.AddComponent<GetCountryMaterial>().replaceMaterial = new Material(Shader.Find("Flag")), src.renderer.sharedMaterial };
             var ball = Object.Instantiate(src);
             ball.transform.position = new Vector3(10, 0, 0);
+            src.country = Resources.Load<CountryData>("country/sealand");
+            var small = Object.Instantiate(src);
+            small.gameObject.SetActive(false);
+            small.gameObject.SetActive(true);
+            Assert.Equal(0.6f, small.transform.localScale.x, 3);
             Transform item = ball.transform.Find("item");
             var plane = new GameObject("plane", typeof(MeshFilter), typeof(RealTimePlanarMapping)).GetComponent<MeshFilter>();
             plane.sharedMesh = mesh;
@@ -348,6 +362,7 @@ namespace Game.Tests
             Assert.InRange(balls.Max(b => Math.Abs(b.transform.position.x)), 150f, 300f);
             Assert.Same(w.cam.targetTexture, w.testDisplay.texture);
             Assert.Equal(2048, w.cam.targetTexture.width);
+            Assert.Contains(w.cam.targetTexture.depth, new[] { 16, 24, 32 });
             Assert.False(File.Exists("whereMerica.png"));
             World.Run(3f);
             byte[] png = File.ReadAllBytes("whereMerica.png");
