@@ -21,7 +21,7 @@ public class BranchingSplineDemo : MonoBehaviour {
 	}
 
 	private BranchingSplinePath JunctionController(BranchingSplineParameter currentParameter, List<BranchingSplinePath> possiblePaths) {
-		int chosenPath = (int)(UnityEngine.Random.value * possiblePaths.Count);
+		int chosenPath = UnityEngine.Random.Range(0, possiblePaths.Count);
 		return possiblePaths[chosenPath];
 	}
 }

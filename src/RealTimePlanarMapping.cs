@@ -36,6 +36,10 @@ public class RealTimePlanarMapping : MonoBehaviour {
 		
 		mesh.uv = uv;
 	}
+
+	void OnDestroy () {
+		Destroy(mesh);
+	}
 	
 	void OnDrawGizmosSelected(){
 		Vector3 center = transform.TransformPoint(offset);
