@@ -23,6 +23,7 @@ public class CustomScrollRect : UnityEngine.UI.ScrollRect
 	void Update ()
 	{
 		if (posUpdate) {
+			posUpdate = false;
 			base.SetContentAnchoredPosition (posCache);
 		}
 	}

@@ -292,6 +292,9 @@ namespace Game.Tests
             Assert.Equal(at, scroll.content.anchoredPosition);
             Engine.Step();
             Assert.Equal(at.y + 300, scroll.content.anchoredPosition.y, 3);
+            scroll.content.anchoredPosition = at;
+            Engine.Step();
+            Assert.Equal(at, scroll.content.anchoredPosition);
             var list = World.Find<ScrollRect>("CollectionScroll");
             list.content.sizeDelta = new Vector2(0, 5000);
             list.verticalNormalizedPosition = 0;
