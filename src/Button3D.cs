@@ -10,7 +10,7 @@ public class Button3D : MonoBehaviour,IPointerClickHandler,IPointerDownHandler,I
 
 	float originalScale = -1;
 	// Use this for initialization
-	void OnEnabled () {
+	void OnEnable () {
 		if(originalScale == -1) originalScale = transform.localScale.x;
 	}
 	

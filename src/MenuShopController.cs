@@ -114,7 +114,7 @@ public class MenuShopController : MonoBehaviour {
 		coinText.text = MainData.coins.ToString();
 		StartCoroutine("playDraw");
 		MusicSoundController.playMusic(null);
-		drawSoundSource = this.gameObject.AddComponent<AudioSource>();
+		if(drawSoundSource == null) drawSoundSource = this.gameObject.AddComponent<AudioSource>();
 		drawSoundSource.volume = MusicSoundController.musicVolume;
 		drawSoundSource.clip = drawSound;
 		drawSoundSource.loop = true;
