@@ -16,8 +16,9 @@ public class BottomWeaponButton : Button
 
 	Vector3 imagePos;
 
-	void OnEnable()
+	protected override void OnEnable()
 	{
+		base.OnEnable();
 		imagePos = image1.transform.localPosition;
 
 		image1.sprite = target.icon;

@@ -4,6 +4,7 @@ namespace UnityEngine.EventSystems
     public abstract class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() { return isActiveAndEnabled; }
+        protected virtual void OnEnable() { }
     }
 
     public class EventSystem : UIBehaviour
