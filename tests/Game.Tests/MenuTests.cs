@@ -229,6 +229,7 @@ namespace Game.Tests
         {
             World.Fresh();
             ObscuredPrefs.SetString("adMovieTimess", string.Join("#", Enumerable.Repeat(DateTime.Now.Date.AddDays(-1).ToString(), 3)));
+            CultureInfo was = CultureInfo.CurrentCulture;
             try
             {
                 CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
@@ -239,7 +240,7 @@ namespace Game.Tests
                 CultureInfo.CurrentCulture = new CultureInfo("en-US");
                 World.Boot("menu", PlayerPrefs.path);
             }
-            finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
+            finally { CultureInfo.CurrentCulture = was; }
             World.Run(0.2f);
             H.Apply("click AdButton");
             Assert.Equal("Please wait for tomorrow", World.Find<MenuShopController>("ShopPage").alertText.text);
