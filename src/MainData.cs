@@ -211,6 +211,7 @@ public class MainData : MonoBehaviour
     public static void loadSelectedAvatar()
     {
         var name = PlayerPrefs.GetString("avatarCountry", "poland");
+        if (!MainData.countrySearchList.ContainsKey(name)) name = "poland";
         avatarCountry = MainData.countrySearchList[name];
     }
 

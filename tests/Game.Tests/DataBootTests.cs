@@ -43,9 +43,11 @@ namespace Game.Tests
             MainData.weaponSelectedList[1] = MainData.weaponList.Find(w => w.name == "nuke");
             MainData.saveSelectedWeapons();
             PlayerPrefs.SetString("unlocked_countrys", PlayerPrefs.GetString("unlocked_countrys") + ",atlantis");
+            PlayerPrefs.SetString("avatarCountry", "atlantis");
             World.Fresh(prefs);
             MainData.SelfInit();
             Assert.Equal(350, (int)MainData.coins);
+            Assert.Equal("poland", MainData.avatarCountry.name);
             Assert.Equal(new[] { "poland", "germany" }, MainData.countryUnlockedList.Select(c => c.name));
             Assert.Equal(new[] { "tap", "nuke", "minigun" }, MainData.weaponSelectedList.Select(w => w.name));
         }
