@@ -1,4 +1,4 @@
-// The remaining components do their jobs where scenes and prefabs hold them, or on objects set up as the engine would (issue 12).
+// The remaining components do their jobs where scenes and prefabs hold them, or on objects set up as the engine would.
 using System;
 using System.Collections.Generic;
 using System.IO;

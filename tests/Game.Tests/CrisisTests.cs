@@ -1,4 +1,4 @@
-// Every crisis in a "main" round (issue 8): spawned as the test panel does and played against the weapons through DragArea.
+// Every crisis in a "main" round: spawned as the test panel does and played against the weapons through DragArea.
 using System;
 using System.Collections.Generic;
 using System.IO;

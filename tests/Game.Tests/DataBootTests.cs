@@ -1,4 +1,4 @@
-// Game data and boot (issue 3): SelfInit fills the lists, defaults and text packs from Assets/, keeps saved progress, and the data fits what the scripts read.
+// Game data and boot: SelfInit fills the lists, defaults and text packs from Assets/, keeps saved progress, and the data fits what the scripts read.
 using System;
 using System.IO;
 using System.Linq;

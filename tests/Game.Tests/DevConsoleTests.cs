@@ -1,4 +1,4 @@
-// The developer console and the developer menu (issue 10), driven through the stand-in IMGUI in the menu scene.
+// The developer console and the developer menu, driven through the stand-in IMGUI in the menu scene.
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// The gameover scene (issue 9): the round's record is saved and paid out, the ending for the type plays and skips, the result panel, leaving, previews.
+// The gameover scene: the round's record is saved and paid out, the ending for the type plays and skips, the result panel, leaving, previews.
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The menu jobs (issue 5): pages, settings, avatar picker, loadout, shop, collection, statistics and credits, driven as a player does in the "menu" scene.
+// The menu jobs: pages, settings, avatar picker, loadout, shop, collection, statistics and credits, driven as a player does in the "menu" scene.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// A game round in the "main" scene (issue 6): start, camera, balls, crisis waves, happiness and coins, game over, tutorial, pause.
+// A game round in the "main" scene: start, camera, balls, crisis waves, happiness and coins, game over, tutorial, pause.
 using System;
 using System.Collections.Generic;
 using System.Linq;

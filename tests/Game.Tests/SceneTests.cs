@@ -1,4 +1,4 @@
-// Each scene builds through the Player's builder and runs without a script error (issue 4).
+// Each scene builds through the Player's builder and runs without a script error.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Localisation, music and sound, ads and analytics as the scenes use them (issue 11).
+// Localisation, music and sound, ads and analytics as the scenes use them.
 using System.Linq;
 using System.Reflection;
 using GoogleMobileAds.Api;

@@ -1,4 +1,4 @@
-// Every weapon in a round (issue 7): picked from the weapon bar, used on the globe through the drag area's pointer events.
+// Every weapon in a round: picked from the weapon bar, used on the globe through the drag area's pointer events.
 using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
