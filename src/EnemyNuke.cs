@@ -42,12 +42,12 @@ public class EnemyNuke : AdditionalAI
         }
         if (timer > waitDuration-2 && !spoken)
         {
-            CountryBall base1 = GetComponentInParent<CountryBall>();
+            CountryBall ball = GetComponentInParent<CountryBall>();
             var list = new List<string>();
             list.AddRange(TextManager.GetList(data.name, "enemy", "common"));
-            list.AddRange(TextManager.GetList(data.name, "enemy", base1.getCountry().name));
+            list.AddRange(TextManager.GetList(data.name, "enemy", ball.getCountry().name));
 
-            GameController.instance.countrySpeak(base1, list[Random.Range(0, list.Count)]);
+            GameController.instance.countrySpeak(ball, list[Random.Range(0, list.Count)]);
             spoken = true;
         }
     }
@@ -130,8 +130,8 @@ public class EnemyNuke : AdditionalAI
             yield return null;
         }
 
-        GameObject b = Instantiate(explosionSource);
-        b.transform.position = b.transform.up = transform.position;
+        GameObject explosion = Instantiate(explosionSource);
+        explosion.transform.position = explosion.transform.up = transform.position;
         Destroy(gameObject);
         foreach (CountryBall ball2 in CountryBall.list)
         {
