@@ -87,15 +87,15 @@ public class MenuAvatarController : MonoBehaviour
                     {
                         var i = x + (y * xCount) + (page * xCount * yCount);
 
-                        var obj = Instantiate(buttonSource);
-                        buttons.Add(obj);
-                        obj.GetComponent<RectTransform>().SetParent(buttonsPanel);
+                        var button = Instantiate(buttonSource);
+                        buttons.Add(button);
+                        button.GetComponent<RectTransform>().SetParent(buttonsPanel);
 
-                        obj.transform.position = Vector3.Lerp(corners[1], corners[2], (margin + (rect.rect.width + space) * x + rect.rect.width * 0.5f) / buttonsPanel.rect.width)
+                        button.transform.position = Vector3.Lerp(corners[1], corners[2], (margin + (rect.rect.width + space) * x + rect.rect.width * 0.5f) / buttonsPanel.rect.width)
                         + (corners[0] - corners[1]) * ((margin + (rect.rect.height + space) * y + rect.rect.height * 0.5f) / buttonsPanel.rect.height);
 
-                        obj.transform.localScale = Vector3.one;
-                        obj.transform.localRotation = Quaternion.identity;
+                        button.transform.localScale = Vector3.one;
+                        button.transform.localRotation = Quaternion.identity;
                     }
                 }
 
@@ -109,35 +109,35 @@ public class MenuAvatarController : MonoBehaviour
                     var i = x + (y * xCount) + (page * xCount * yCount);
 
 
-                    var b = buttons[x + y * xCount];
+                    var button = buttons[x + y * xCount];
 
                     if (i >= countrysList.Count)
                     {
-                        b.gameObject.SetActive(false);
+                        button.gameObject.SetActive(false);
                         continue;
                     }
 
-                            b.gameObject.SetActive(true);
+                            button.gameObject.SetActive(true);
 
                     var country = countrysList[i];
 
-                    b.setCountry(country);
+                    button.setCountry(country);
 
-                    b.GetComponent<Button>().onClick.RemoveAllListeners();
+                    button.GetComponent<Button>().onClick.RemoveAllListeners();
 
                     if (MainData.countryUnlockedList.Contains(country) || unlockedAll)
                     {
-                        b.GetComponent<Button>().onClick.AddListener(() =>
+                        button.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 onButtonClick(country);
                                 return;
                             });
 
-                         b.lockIcon.SetActive(false);
+                         button.lockIcon.SetActive(false);
                     }
                     else
                     {
-                        b.lockIcon.SetActive(true);
+                        button.lockIcon.SetActive(true);
                     }
                 }
             }
