@@ -559,7 +559,7 @@ public class CountryBall : CountryBallBase, IHittable
         yield return null;
 
         Instantiate(Resources.Load("Prefabs/Smoke"), transform.position + transform.up * 4, Quaternion.identity);
-        Corpse corpse = (Corpse)Instantiate(corpseSource);
+        Corpse corpse = Instantiate(corpseSource);
         corpse.transform.position = transform.position.normalized * MainData.EarthRadius;
         corpse.transform.rotation = transform.rotation;
         Destroy(gameObject);
