@@ -157,7 +157,7 @@ public class McFreedomSystem : PlayerWeapon
 		}
 
 		RaycastHit hit;
-		if (raycastGround ((Vector3)pointerEvent.pressPosition, out hit)) {
+		if (raycastGround (pointerEvent.pressPosition, out hit)) {
 
 			MusicSoundController.playSound (tapSound);
 
