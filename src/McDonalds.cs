@@ -171,8 +171,8 @@ public class McFreedomSystem : PlayerWeapon
 			currentDrink.transform.localEulerAngles = drinkUSRot;
 			// GetComponentsInChildren includes the drink's root, so every part takes the parent's
 			// layer.
-			foreach (var dd in currentDrink.GetComponentsInChildren<Transform>()) {
-				dd.gameObject.layer = parent.gameObject.layer;
+			foreach (var part in currentDrink.GetComponentsInChildren<Transform>()) {
+				part.gameObject.layer = parent.gameObject.layer;
 			}
 		}
 	}
