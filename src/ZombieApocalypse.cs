@@ -21,18 +21,18 @@ public class ZombieApocalypse : MonoBehaviour
         patientList = new List<ZombieBehaviour>();
 
         CountryBall patient = null;
-        List<CountryBall> tmp = new List<CountryBall>();
+        List<CountryBall> candidates = new List<CountryBall>();
         
         foreach (CountryBall ball in CountryBall.list)
         {
             if (ball.hp > 0 && ball.GetComponent<RepulsiveObject>() == null)
             {
-                tmp.Add(ball);
+                candidates.Add(ball);
             }
         }
-        if (tmp.Count > 0)
+        if (candidates.Count > 0)
         {
-            patient = tmp[Random.Range(0, tmp.Count)];
+            patient = candidates[Random.Range(0, candidates.Count)];
         }
         if (patient != null)
         {
