@@ -33,11 +33,11 @@ public class BombVest : MonoBehaviour {
         timer += Time.deltaTime * GameController.instance.getLearningLerp(0.1f, 1f);
 	    if (timer>waitTime-2 && !spoken)
         {
-            CountryBall base1 = GetComponentInParent<CountryBall>();
+            CountryBall wearer = GetComponentInParent<CountryBall>();
             var list = new List<string>();
             print(data.name + ":  " + TextManager.CheckListExist(data.name));
             list.AddRange(TextManager.GetList(data.name,"enemy","common"));
-            list.AddRange(TextManager.GetList(data.name, "enemy", base1.getCountry().name));
+            list.AddRange(TextManager.GetList(data.name, "enemy", wearer.getCountry().name));
             
             GameController.instance.countrySpeak(GetComponentInParent<CountryBall>(), list[Random.Range(0, list.Count)]);
             spoken = true;
