@@ -107,11 +107,11 @@ public class NewWorldOrder : MonoBehaviour, IHittable {
         foreach (var item in randomChoices) {
             allWeight += item.weight;
         }
-        float tmpP = Random.Range(0, allWeight);
+        float random = Random.Range(0, allWeight);
         CountryBallBase.RandomChoice randomChoice = null;
         foreach (var item in randomChoices) {
-            tmpP -= item.weight;
-            if (tmpP <= 0) {
+            random -= item.weight;
+            if (random <= 0) {
                 randomChoice = item;
                 break;
             }
