@@ -91,14 +91,14 @@ public class NewWorldOrder : MonoBehaviour, IHittable {
             randomChoices.Add(new CountryBallBase.RandomChoice() { name = "doRush", weight = 1f });
         }
 
-        float maxPer = 0;
+        float maxPermission = 0;
         foreach (var item in randomChoices) {
-            if (item.permission > maxPer) {
-                maxPer = item.permission;
+            if (item.permission > maxPermission) {
+                maxPermission = item.permission;
             }
         }
         for (int i = 0; i < randomChoices.Count; i++) {
-            if (randomChoices[i].permission != maxPer) {
+            if (randomChoices[i].permission != maxPermission) {
                 randomChoices.RemoveAt(i);
                 i--;
             }
