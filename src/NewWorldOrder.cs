@@ -259,11 +259,11 @@ public class NewWorldOrder : MonoBehaviour, IHittable {
     }
     bool isRushing;
     IEnumerator doShock() {
-        Quaternion bRot = transform.rotation;
+        Quaternion initRot = transform.rotation;
         for (float t = 10; t > 0; ) {
             t -= Time.deltaTime;
             yield return null;
-            transform.rotation = bRot * Quaternion.Euler(0, UnityEngine.Random.Range(-10f, 10f), 0);
+            transform.rotation = initRot * Quaternion.Euler(0, UnityEngine.Random.Range(-10f, 10f), 0);
         }
         yield return null;
         doNextAction();
