@@ -11,7 +11,7 @@ using GoogleMobileAds.Api;
 
 public class AdManager : MonoBehaviour {
 
-	private static string test;
+	private static string eventLog;
 
     private static BannerView bannerView;
 
@@ -19,7 +19,7 @@ public class AdManager : MonoBehaviour {
 
 	void OnGUI(){
 		GUI.color = Color.black;
-		GUI.Label (new Rect (0, 0, Screen.width, Screen.height), test);
+		GUI.Label (new Rect (0, 0, Screen.width, Screen.height), eventLog);
 	}
 
     public static void RequestInterstitial() {
@@ -38,7 +38,7 @@ public class AdManager : MonoBehaviour {
 
     public static void RequestBanner() {
 
-		test += "RequestBanner";
+		eventLog += "RequestBanner";
 
 		string adUnitId = "ca-app-pub-0000000000000000/1111111111";
 
@@ -84,28 +84,28 @@ public class AdManager : MonoBehaviour {
 
 
 	public static void HandleAdLoaded(object sender, EventArgs args){
-		test += "HandleAdLoaded event received.\n";
+		eventLog += "HandleAdLoaded event received.\n";
 	}
 
 	public static void HandleAdFailedToLoad(object sender, AdFailedToLoadEventArgs args){
-		test += "HandleFailedToReceiveAd event received with message: "
+		eventLog += "HandleFailedToReceiveAd event received with message: "
 			+ args.Message + "\n";
 	}
 
 	public static void HandleAdOpened(object sender, EventArgs args){
-		test += "HandleAdOpened event received\n";
+		eventLog += "HandleAdOpened event received\n";
 	}
 
 	private static void HandleAdClosing(object sender, EventArgs args){
-		test += "HandleAdClosing event received\n";
+		eventLog += "HandleAdClosing event received\n";
 	}
 
 	public static void HandleAdClosed(object sender, EventArgs args){
-		test += "HandleAdClosed event received\n";
+		eventLog += "HandleAdClosed event received\n";
 	}
 
 	public static void HandleAdLeftApplication(object sender, EventArgs args){
-		test += "HandleAdLeftApplication event received\n";
+		eventLog += "HandleAdLeftApplication event received\n";
 	}
 
 }
