@@ -33,22 +33,22 @@ public class DateDecorateSystem : MonoBehaviour
 		if (end < start)
 			end = end.AddYears (1);
 		
-		bool flag = false;
+		bool inRange = false;
 
 		if (start < now && now < end)
-			flag = true;
+			inRange = true;
 		else {
 			// The one-year shift lets early-January dates match a range that wraps into the next
 			// year.
 			now = now.AddYears (1);
 			if (start < now && now < end)
-				flag = true;
+				inRange = true;
 		}
 
 
-		print (start + "\n" + now + "\n" + end + "\n" + flag);
+		print (start + "\n" + now + "\n" + end + "\n" + inRange);
 
-		if (flag == true) {
+		if (inRange == true) {
 			
 
 
