@@ -144,13 +144,13 @@ public class CameraController : MonoBehaviour
 		//中地球轨道
 		Ray ray = GetComponent<Camera> ().ViewportPointToRay (new Vector3 (0.5f, 0.75f, 0));
 
-		Quaternion qqq = transform.rotation;
+		Quaternion savedRotation = transform.rotation;
 		transform.rotation = transform.rotation * Quaternion.Euler (-angle, 0, 0);
 
 		Vector3 direction = transform.InverseTransformDirection (ray.direction);
 		Gizmos.DrawWireSphere (ray.origin + transform.TransformDirection (direction / direction.z * dist), 2);
 	
-		transform.rotation = qqq;
+		transform.rotation = savedRotation;
 
 		// In PointBased mode, shows the two points Update compares: the touch now, and the touch
 		// one delta earlier.
@@ -172,13 +172,13 @@ public class CameraController : MonoBehaviour
 					radianl = 68.0f;
 					angle = Mathf.Asin (radianl / transform.position.magnitude) / Mathf.PI * 180 - Vector3.Angle (transform.forward, -transform.position);
 
-					qqq = transform.rotation;
+					savedRotation = transform.rotation;
 					transform.rotation = transform.rotation * Quaternion.Euler (-angle, 0, 0);
 
 					direction = transform.InverseTransformDirection (touchRay.direction);
 					hitPoint = touchRay.origin + transform.TransformDirection (direction / direction.z * dist);
 
-					transform.rotation = qqq;
+					transform.rotation = savedRotation;
 				}
 				Ray primeRay = GetComponent<Camera> ().ScreenPointToRay (touch.position - touch.delta);
 				if (Physics.Raycast (primeRay, out touchHit, 9999, 1 << LayerMask.NameToLayer ("BG"))) {
@@ -188,13 +188,13 @@ public class CameraController : MonoBehaviour
 					radianl = 68.0f;
 					angle = Mathf.Asin (radianl / transform.position.magnitude) / Mathf.PI * 180 - Vector3.Angle (transform.forward, -transform.position);
 
-					qqq = transform.rotation;
+					savedRotation = transform.rotation;
 					transform.rotation = transform.rotation * Quaternion.Euler (-angle, 0, 0);
 
 					direction = transform.InverseTransformDirection (primeRay.direction);
 					primeHitPoint = primeRay.origin + transform.TransformDirection (direction / direction.z * dist);
 
-					transform.rotation = qqq;
+					transform.rotation = savedRotation;
 				}
 
 				Gizmos.DrawWireSphere (hitPoint, 1);
