@@ -132,13 +132,13 @@ public class CameraController : MonoBehaviour
 		// Length of the tangent from the camera to a radius-68 sphere at the world origin (4624 is
 		// 68 squared). At 100 units out this is sqrt(5376), about 73.3.
 		dist = Mathf.Sqrt (transform.position.magnitude * transform.position.magnitude - 4624);
-		float radianl = 68.0f;
+		float radius = 68.0f;
 
 		float angle;
 		// Half-angle of that tangent cone in degrees, less the angle by which forward already
 		// points away from the origin. At 100 units with forward aimed at the origin: asin(0.68),
 		// about 42.8.
-		angle = Mathf.Asin (radianl / transform.position.magnitude) / Mathf.PI * 180 - Vector3.Angle (transform.forward, -transform.position);
+		angle = Mathf.Asin (radius / transform.position.magnitude) / Mathf.PI * 180 - Vector3.Angle (transform.forward, -transform.position);
 		Gizmos.DrawWireSphere (transform.position + transform.rotation * Quaternion.Euler (-angle, 0, 0) * Vector3.forward * dist, 2);
 
 		//中地球轨道
@@ -169,8 +169,8 @@ public class CameraController : MonoBehaviour
 				}else {
 
 					dist = Mathf.Sqrt (transform.position.magnitude * transform.position.magnitude - 4624);
-					radianl = 68.0f;
-					angle = Mathf.Asin (radianl / transform.position.magnitude) / Mathf.PI * 180 - Vector3.Angle (transform.forward, -transform.position);
+					radius = 68.0f;
+					angle = Mathf.Asin (radius / transform.position.magnitude) / Mathf.PI * 180 - Vector3.Angle (transform.forward, -transform.position);
 
 					savedRotation = transform.rotation;
 					transform.rotation = transform.rotation * Quaternion.Euler (-angle, 0, 0);
@@ -185,8 +185,8 @@ public class CameraController : MonoBehaviour
 					primeHitPoint = touchHit.point;
 				}else {
 					dist = Mathf.Sqrt (transform.position.magnitude * transform.position.magnitude - 4624);
-					radianl = 68.0f;
-					angle = Mathf.Asin (radianl / transform.position.magnitude) / Mathf.PI * 180 - Vector3.Angle (transform.forward, -transform.position);
+					radius = 68.0f;
+					angle = Mathf.Asin (radius / transform.position.magnitude) / Mathf.PI * 180 - Vector3.Angle (transform.forward, -transform.position);
 
 					savedRotation = transform.rotation;
 					transform.rotation = transform.rotation * Quaternion.Euler (-angle, 0, 0);
@@ -345,9 +345,9 @@ public class CameraController : MonoBehaviour
 	{
 		float dist;
 		dist = Mathf.Sqrt (transform.position.magnitude * transform.position.magnitude - 4624);
-		float radianl = 68.0f;
+		float radius = 68.0f;
 		float angle;
-		angle = Mathf.Asin (radianl / transform.position.magnitude) / Mathf.PI * 180 - Vector3.Angle (transform.forward, -transform.position);
+		angle = Mathf.Asin (radius / transform.position.magnitude) / Mathf.PI * 180 - Vector3.Angle (transform.forward, -transform.position);
 
 		Ray ray = GetComponent<Camera> ().ScreenPointToRay (screenPosition);
 
