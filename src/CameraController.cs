@@ -216,7 +216,7 @@ public class CameraController : MonoBehaviour
 		}
 
 		// Rotation before this frame's change; it is compared at the end to set the roll volume.
-		Quaternion dif = transform.rotation;
+		Quaternion previousRotation = transform.rotation;
 
 		if (MainData.controlType == MainData.ControlType.AxisBased) {
 			if (touchList.Count == 1) { //原本的
@@ -331,7 +331,7 @@ public class CameraController : MonoBehaviour
 
 		// Degrees turned per second, scaled so that 90 deg/s gives volumeMultiply times the sound
 		// volume. Example: 1.8 degrees in 0.02 s gives 1.0.
-		rollSound.volume = Quaternion.Angle (dif, transform.rotation) / Time.deltaTime / 90.0f * volumeMultiply * MusicSoundController.soundVolume;
+		rollSound.volume = Quaternion.Angle (previousRotation, transform.rotation) / Time.deltaTime / 90.0f * volumeMultiply * MusicSoundController.soundVolume;
 
 	}
 
