@@ -13,11 +13,11 @@ public class VectorArrayInterpolation : MonoBehaviour {
 
 	void Update() {
 		parameter = Mathf.PingPong(Time.realtimeSinceStartup, 1f);
-		int colorIndex = Mathf.FloorToInt((vectorData.Length - 1) * parameter);
+		int controlPointIndex = Mathf.FloorToInt((vectorData.Length - 1) * parameter);
 		float offset = 1f / (vectorData.Length - 1);
-		float controlPointParameter = (parameter - colorIndex * offset) / offset;
+		float controlPointParameter = (parameter - controlPointIndex * offset) / offset;
 		SplineInterpolator p = new HermiteInterpolator();
-		Vector3 pos = p.InterpolateVector(controlPointParameter, colorIndex, false, vectorData, 0);
+		Vector3 pos = p.InterpolateVector(controlPointParameter, controlPointIndex, false, vectorData, 0);
 		animatedObject.transform.position = pos;
 	}
 
