@@ -29,7 +29,6 @@ public class CountryData : ScriptableObject
 	{
 		if (! string.IsNullOrEmpty(title))
 			return title;
-		string result = name.Replace("_", " ");
-		return result.ToUpperInvariant();
+		return name.Replace("_", " ").ToUpperInvariant();
 	}
 }
