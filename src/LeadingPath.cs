@@ -38,8 +38,8 @@ public class LeadingPath : MonoBehaviour
 
         for (int i = 0; i < steps; i++)
         {
-            var s1Rotation = Quaternion.Lerp(startRotation, endRotation, (float)i / (float)steps);
-            var s2Rotation = Quaternion.Lerp(startRotation, endRotation, (float)(i + 1) / (float)steps);
+            var s1Rotation = Quaternion.Lerp(startRotation, endRotation, (float)i / steps);
+            var s2Rotation = Quaternion.Lerp(startRotation, endRotation, (float)(i + 1) / steps);
 
             var s1 = s1Rotation * Vector3.up;
             var s2 = s2Rotation * Vector3.up;
@@ -51,11 +51,11 @@ public class LeadingPath : MonoBehaviour
             var s1Angle = Quaternion.Angle(s1Rotation, endRotation);
             var s2Angle = Quaternion.Angle(s2Rotation, endRotation);
 
-            float radius = Mathf.Lerp(startRadius, endRadius, (float)(i + 1) / (float)steps);
+            float radius = Mathf.Lerp(startRadius, endRadius, (float)(i + 1) / steps);
 
             if (i == 0)
             {
-                float r1 = Mathf.Lerp(startRadius, endRadius, (float)(i + 0) / (float)(steps));
+                float r1 = Mathf.Lerp(startRadius, endRadius, (float)(i + 0) / steps);
                 vertices[0] = s1 * r1 + side;
                 vertices[1] = s1 * r1 - side;
 
