@@ -37,7 +37,7 @@ public class CoinsBackground : MonoBehaviour
         while(timer > 1.0f)
         {
             timer -= 1.0f;
-            GameObject g = (GameObject)GameObject.Instantiate(coinSource);
+            GameObject g = GameObject.Instantiate(coinSource);
 
             Vector3 localSpace = new Vector3();
             localSpace.x = Mathf.Lerp(-spawnArea.x / 2.0f, spawnArea.x / 2.0f, UnityEngine.Random.value);
