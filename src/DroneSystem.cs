@@ -36,7 +36,7 @@ public class DroneSystem : PlayerWeapon
 		RaycastHit hit;
 		// Uses the press position, where the touch began. A tap that misses the ground leaves the
 		// cooldown untouched.
-		if (raycastGround ((Vector3)pointerEvent.pressPosition, out hit)) {
+		if (raycastGround (pointerEvent.pressPosition, out hit)) {
 			TempData.current.droneRecord++;
 			coolDown = coolDownDuration;
 			var drone = Instantiate (droneSource);
