@@ -41,14 +41,12 @@ public class MainMenuButton : MonoBehaviour
 
 		// Taking the min and max of all four corners gives a box in screen pixels; corners from x
 		// 100 to 300 with margin 5 give 105 to 295.
-		var rect_r = Rect.MinMaxRect(
+		return Rect.MinMaxRect(
 			Mathf.Min( corners[0].x, corners[1].x, corners[2].x, corners[3].x) + margin,
 			Mathf.Min( corners[0].y, corners[1].y, corners[2].y, corners[3].y) + margin,
 			Mathf.Max( corners[0].x, corners[1].x, corners[2].x, corners[3].x) - margin,
 			Mathf.Max( corners[0].y, corners[1].y, corners[2].y, corners[3].y) - margin
 		);
-
-		return rect_r;
 	}
 
 	void LateUpdate () {
