@@ -104,16 +104,16 @@ public class Alien : MonoBehaviour, IHittable
         while (targetCountryBall && targetCountryBall.isInnocent())
         {
             // Rotation
-            Quaternion subq1 = Quaternion.FromToRotation(Vector3.up, this.transform.position);
-            Quaternion subq2 = Quaternion.Inverse(subq1) * this.transform.rotation;
-            Quaternion subq3 = Quaternion.FromToRotation(Vector3.up, targetCountryBall.transform.position);
-            Vector3 subv4 = Quaternion.Inverse(subq1) * subq3 * Vector3.up;
-            subv4.y = 0;
-            Quaternion subq5 = Quaternion.FromToRotation(Vector3.forward, subv4);
-            Vector3 subv6 = Quaternion.RotateTowards(Quaternion.identity, Quaternion.FromToRotation(subq1 * Vector3.up, subq3 * Vector3.up), 1) * this.transform.position - this.transform.position;
+            Quaternion surfaceRotation = Quaternion.FromToRotation(Vector3.up, this.transform.position);
+            Quaternion localHeading = Quaternion.Inverse(surfaceRotation) * this.transform.rotation;
+            Quaternion targetSurfaceRotation = Quaternion.FromToRotation(Vector3.up, targetCountryBall.transform.position);
+            Vector3 targetDirection = Quaternion.Inverse(surfaceRotation) * targetSurfaceRotation * Vector3.up;
+            targetDirection.y = 0;
+            Quaternion targetHeading = Quaternion.FromToRotation(Vector3.forward, targetDirection);
+            Vector3 forward = Quaternion.RotateTowards(Quaternion.identity, Quaternion.FromToRotation(surfaceRotation * Vector3.up, targetSurfaceRotation * Vector3.up), 1) * this.transform.position - this.transform.position;
 
-            Quaternion q1 = Quaternion.RotateTowards(subq1, subq3, Time.deltaTime * speed);
-            Quaternion q2 = Quaternion.RotateTowards(subq2, subq5, Time.deltaTime * 180);
+            Quaternion q1 = Quaternion.RotateTowards(surfaceRotation, targetSurfaceRotation, Time.deltaTime * speed);
+            Quaternion q2 = Quaternion.RotateTowards(localHeading, targetHeading, Time.deltaTime * 180);
 
             this.transform.rotation = q1 * q2;
             this.transform.position = q1 * Vector3.up * MainData.EarthRadius;
