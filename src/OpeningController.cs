@@ -62,11 +62,11 @@ public class OpeningController : MonoBehaviour {
 			speakRoot.SetActive(true);
 			List<string> speakList = TextManager.general.GetList(speakKey);
 			string[] speaks = speakList.ToArray();
-			foreach(string image in speaks){
+			foreach(string caption in speaks){
 				MusicSoundController.playSound(soundLibrary.chatBubble);
 				speakRoot.transform.localScale = Vector3.zero;
 				speakRoot.transform.DOScale(1,.5f).SetEase(Ease.OutBack);
-				speakText.text = image;
+				speakText.text = caption;
 				// Real time keeps the caption wait independent of Time.timeScale.
 				float time = Time.realtimeSinceStartup;
 				while(Time.realtimeSinceStartup-time<MainData.talkSpeed && !Input.GetMouseButtonDown(0)){
