@@ -139,9 +139,9 @@ public class MainData : MonoBehaviour
         string[] weaponIds = ObscuredPrefs.GetString("selected_weapons", "tap,drone,minigun").Split(',');
 
         weaponSelectedList = new List<PlayerWeaponData>();
-        foreach (var country in weaponIds)
+        foreach (var weaponId in weaponIds)
         {
-            var weapon = weaponList.Find(obj => obj.name == country);
+            var weapon = weaponList.Find(obj => obj.name == weaponId);
             if (weapon != null)
             {
                 weaponSelectedList.Add(weapon);
@@ -386,9 +386,9 @@ print(MainData.countryUnlockedList);
     public static void saveSelectedWeapons()
     {
         var newS = new List<string>();
-        foreach (var s_con in weaponSelectedList)
+        foreach (var weapon in weaponSelectedList)
         {
-            newS.Add(s_con.name);
+            newS.Add(weapon.name);
         }
         var s_content = string.Join(",", newS.ToArray());
         print(s_content);
