@@ -360,9 +360,9 @@ print(MainData.countryUnlockedList);
     public static void saveUnlockCountry()
     {
         var newS = new List<string>();
-        foreach (var s_con in countryUnlockedList)
+        foreach (var country in countryUnlockedList)
         {
-            newS.Add(s_con.name);
+            newS.Add(country.name);
         }
         var s_content = string.Join(",", newS.ToArray());
         print(s_content);
