@@ -322,9 +322,9 @@ public class GameController : MonoBehaviour {
 			}
 		}
 		tutorLibrary.ring.SetActive(true);
-		var array = new Vector3[4];
-		this.weaponButtons[0].GetComponent<RectTransform>().GetWorldCorners(array);
-		tutorLibrary.ring.transform.position = (array[0] + array[1] + array[2] + array[3])/4f;
+		var corners = new Vector3[4];
+		this.weaponButtons[0].GetComponent<RectTransform>().GetWorldCorners(corners);
+		tutorLibrary.ring.transform.position = (corners[0] + corners[1] + corners[2] + corners[3])/4f;
 
 		// enable weapons
 		foreach(BottomWeaponButton weaponButton in this.weaponButtons) {
@@ -473,10 +473,10 @@ public class GameController : MonoBehaviour {
 		}
 	}
 
-	public void onTestSpawnEnemy(int num)
+	public void onTestSpawnEnemy(int index)
 	{
 		triggerTimer = -5f;
-		setCrisis( gameLibrary.crisises[num], null );
+		setCrisis( gameLibrary.crisises[index], null );
 		StopCoroutine("spawnEnemies");
 	}
 
@@ -678,19 +678,19 @@ public class GameController : MonoBehaviour {
 				CrisisData lastCrisis = null;
 
 				// dice
-				List<CrisisData> debug = new List<CrisisData>();
+				List<CrisisData> candidates = new List<CrisisData>();
 				float value = 0;
 				foreach(CrisisData crisis in gameLibrary.crisises) {
 					if(crisis.level < 1.5f) {
-						debug.Add(crisis);
+						candidates.Add(crisis);
 						value += 1;
 					} else {
-						debug.Add(crisis);
+						candidates.Add(crisis);
 						value += Mathf.Clamp01(credits - 1.5f)*0.5f;
 					}
 				}
 				value *= UnityEngine.Random.value;
-				foreach(CrisisData crisis in debug) {
+				foreach(CrisisData crisis in candidates) {
 					value -= (crisis.level < 1.5f)? 1 : Mathf.Clamp01(credits - 1.5f)*0.5f;
 					if(value <= 0) {
 						lastCrisis = crisis;
