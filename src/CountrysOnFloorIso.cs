@@ -35,9 +35,9 @@ public class CountrysOnFloorIso : MonoBehaviour
     void Start()
     {
 
-        List<CountryData> cl = new List<CountryData>();
-        cl.AddRange(MainData.countryList);
-        cl.AddRange(MainData.countryExtraList);
+        List<CountryData> countries = new List<CountryData>();
+        countries.AddRange(MainData.countryList);
+        countries.AddRange(MainData.countryExtraList);
 
         // Rows are spread evenly from the near edge to the far edge of area.y, with row y at
         // fraction y / (rows - 1).
@@ -69,7 +69,7 @@ public class CountrysOnFloorIso : MonoBehaviour
                 // SetParent keeps the world position computed from the local point.
                 c.transform.SetParent(transform);
                 //ランダムみたいに国の旗を入れる
-                c.setCountry(cl[UnityEngine.Random.Range(0,cl.Count)]);
+                c.setCountry(countries[UnityEngine.Random.Range(0,countries.Count)]);
 
             }
         }
