@@ -44,9 +44,8 @@ public class ElectricShock : PlayerWeapon
 			GameController.instance.uiLibrary.upperTextBubble.showText (ops [UnityEngine.Random.Range (0, ops.Count)], true);	
 		}
 
-		int count = 0;
 		RaycastHit hit;
-		if (raycast ((Vector3)pointerEvent.pressPosition, out hit)) {
+		if (raycast (pointerEvent.pressPosition, out hit)) {
 			var effect = createTapEffect (tapEffect, hit);
 			var colliders = Physics.OverlapSphere (hit.point, radius);
 			foreach (var collider in colliders) {
