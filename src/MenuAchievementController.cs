@@ -12,7 +12,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 public class MenuAchievementController : MonoBehaviour 
 {
 	public Text timer;
-	string timerOriTest;
+	string timerOriText;
 
 	public Text counter;
 	string counterOriText;
@@ -35,10 +35,10 @@ public class MenuAchievementController : MonoBehaviour
 	// Use this for initialization
 	void Start () {
 		// The authored texts are kept as format strings; a gameTime of 90 is shown as "1.5".
-		timerOriTest = timer.text;
+		timerOriText = timer.text;
 		counterOriText = counter.text;
 
-		timer.text = string.Format (timerOriTest, (MainData.gameTime/60f).ToString("0.0"), (MainData.worldPeaceTime/60f).ToString("0.0"));
+		timer.text = string.Format (timerOriText, (MainData.gameTime/60f).ToString("0.0"), (MainData.worldPeaceTime/60f).ToString("0.0"));
 		counter.text = string.Format (counterOriText, MainData.problemSolves.ToString(), MainData.innocentKills.ToString());
 
 		foreach (var replaceData in replaceList) {
