@@ -17,7 +17,7 @@ public class RealTimePlanarMapping : MonoBehaviour {
             originalMesh = filter.sharedMesh;
         }
 
-        mesh = Instantiate(originalMesh) as Mesh;
+        mesh = Instantiate(originalMesh);
 		filter.sharedMesh = mesh;
 		
 		mesh.MarkDynamic();
