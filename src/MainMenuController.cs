@@ -68,13 +68,13 @@ public class MainMenuController : MonoBehaviour {
     }
 
 	void LateUpdate(){
-		foreach (var a in buttonScenePairs) {
-			var r = a.button.getScreenRect();
+		foreach (var pair in buttonScenePairs) {
+			var r = pair.button.getScreenRect();
 			// The result is the button's top edge as a fraction of the screen height plus the
 			// button height: with a 1000 px screen and a 200 px button, yMin -200 gives 0 and yMin
 			// 1000 gives 1200/1200 = 1.
 			var position = ((r.yMin + r.height) / (Screen.height + r.height));
-			a.scene.updateScrollPosition(position);
+			pair.scene.updateScrollPosition(position);
 		}
 
 		// The back key first goes to an installed handler, then closes an open page, and quits
@@ -101,14 +101,14 @@ public class MainMenuController : MonoBehaviour {
 		current = null;
 		transitionRoot.SetActive(true);
 
-		foreach (var a in buttonScenePairs) {
-			if (a.scene == selected) {
-				current = a;
+		foreach (var pair in buttonScenePairs) {
+			if (pair.scene == selected) {
+				current = pair;
 				// Depth 2 makes the chosen page's camera draw over the other button cameras, which
 				// are reset to 0.
-				a.button.targetCamera.depth = 2;
+				pair.button.targetCamera.depth = 2;
 			} else
-				a.button.targetCamera.depth = 0;
+				pair.button.targetCamera.depth = 0;
 		}
 
 		if (current != null) {
